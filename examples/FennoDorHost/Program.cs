@@ -6,6 +6,7 @@ using Tekla.Structures.Drawing;
 using Tekla.Structures.Drawing.UI;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
+using Line = Tekla.Structures.Drawing.Line;
 
 namespace FennoDorHost
 {

@@ -51,7 +51,7 @@ namespace FennoDor
         }
         #endregion
         #region Pro/protected method
-        internal string returnParametrs()
+        internal string GetText()
         {
             return TBoxAttribute;
         }

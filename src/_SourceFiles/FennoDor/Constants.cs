@@ -57,5 +57,13 @@ namespace FennoDor
             LineTypes.SlashDash,
             LineTypes.UndefinedLine
         };
+
+        /// <summary>
+        /// The plug-in's version text, from its assembly.
+        /// </summary>
+        public static string GetProtectedVersion()
+        {
+            return typeof(Constants).Assembly.GetName().Version.ToString();
+        }
     }
 }

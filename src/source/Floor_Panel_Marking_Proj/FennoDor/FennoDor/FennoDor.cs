@@ -261,8 +261,8 @@ namespace FennoDor
 						SetPlane objSPlane;
 						objSPlane = new SetPlane(Model);
 						objSPlane.Begin(((Tekla.Structures.Drawing.View)drawingPart.GetView()).DisplayCoordinateSystem);
-						App_b bThis;
-						bThis = new App_b(Data, modelPart, (Tekla.Structures.Drawing.View)drawingPart.GetView(), points1);
+						LevelMarkDrawer bThis;
+						bThis = new LevelMarkDrawer(Data, modelPart, (Tekla.Structures.Drawing.View)drawingPart.GetView(), points1);
 						View = (Tekla.Structures.Drawing.View)drawingPart.GetView();
 
 						objSPlane.End();
