@@ -504,7 +504,7 @@ namespace pelnovel {
       i < surfaces.Count;
       i++) {
         int next = ((i + 1) % surfaces.Count);
-        bool found = CompareEqualPlane(surfaces[next],
+        bool found = next != i && CompareEqualPlane(surfaces[next],
         surfaces[i]);
         bool equalSmallPlanes = found && ValidateIttersection(surfaces[i],
         surfaces[next]);

@@ -165,7 +165,7 @@ namespace pelnovel
         /// </summary>
         public static string GetPartTranslationValue(DrawingPartMark.AttributePartTypes partType)
         {
-            return "cs_floor_panel_marking_element_" + partType.ToString().ToLowerInvariant();
+            return "cs_general_element_" + partType.ToString().ToLowerInvariant();
         }
 
         /// <summary>

@@ -308,8 +308,9 @@ namespace pelnovel
 
         /// <summary>
         /// The bar's path with each bend replaced by its arc: radius the bending radius plus half the diameter,
-        /// tangent to both legs, given by points at most one degree apart. The length of the returned path is the
-        /// bar's developed length. The bending radiuses hold one value per bend (boxed doubles).
+        /// tangent to both legs, given by points a tenth of a degree apart (their chords fall short of the arc by
+        /// about one part in ten million). The length of the returned path is the bar's developed length.
+        /// The bending radiuses hold one value per bend (boxed doubles).
         /// </summary>
         public static List<Point> RoundPath2D(List<Point> points, ArrayList bendingRadiuses, double diameter)
         {
@@ -337,7 +338,7 @@ namespace pelnovel
                 fromCenter.Normalize();
                 Vector alongPath = toPrevious * -1;
 
-                int steps = (int)Math.Ceiling(bendAngle * Constants.RAD_TO_DEG);
+                int steps = (int)Math.Ceiling(bendAngle * Constants.RAD_TO_DEG * 10);
                 for (int step = 0; step <= steps; step++)
                 {
                     double angle = bendAngle * step / steps;

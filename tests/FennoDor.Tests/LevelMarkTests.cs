@@ -178,7 +178,7 @@ namespace FennoDor.Tests
             new DrawingHandler().SetActiveDrawing(null);
 
             Assert.Null(new FennoDorPlugin(new PluginData()).DefineInput());
-            Assert.False(string.IsNullOrEmpty(Operation.LastPrompt));
+            Assert.Equal("No active drawing: open a drawing first.", Operation.LastPrompt);
         }
 
         [Fact]

@@ -25,6 +25,15 @@ namespace Tekla.Structures.Drawing
 
         public Point EndPoint { get; set; }
 
+        /// <summary>
+        /// The view keeps the line as it is drawn now: later changes to its point objects reach a drawing only through Modify.
+        /// </summary>
+        public override bool Insert()
+        {
+            ParentView.InsertedObjects.Add(new Line(ParentView, new Point(StartPoint), new Point(EndPoint)));
+            return true;
+        }
+
         public class LineAttributes
         {
             public LineTypeAttributes Line { get; } = new LineTypeAttributes();
