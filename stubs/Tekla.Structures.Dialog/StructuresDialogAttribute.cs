@@ -16,18 +16,6 @@ namespace Tekla.Structures.Dialog
         /// <param name="attributeType">The type of the attribute (Tekla.Structures.Datatype)</param>
         public StructuresDialogAttribute(string attributeName, Type attributeType)
         {
-            AttributeName = attributeName;
-            AttributeType = attributeType;
         }
-
-        /// <summary>
-        /// The name of the plug-in attribute.
-        /// </summary>
-        public string AttributeName { get; }
-
-        /// <summary>
-        /// The type of the attribute.
-        /// </summary>
-        public Type AttributeType { get; }
     }
 }

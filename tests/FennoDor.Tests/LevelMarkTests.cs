@@ -92,18 +92,14 @@ namespace FennoDor.Tests
             List<string> expected = new List<string>
             {
                 "(4000,600)-(3200,2500)", "(3200,2500)-(2800,2500)", "(2800,2500)-(2000,3000)",
+                "(3360,2350)-(3360,2650)", "(3360,2650)-(2640,2650)", "(2640,2650)-(2640,2350)", "(2640,2350)-(3360,2350)",
                 "+3.000@(3000,2575)", "+2.780@(3000,2425)", "PANEL@(2640,2806.25)"
             };
             if (mark2Drawn)
             {
                 expected.Add("6000@(2640,2318.75)");
             }
-            List<string> drawn = Drawn();
-            Assert.Equal(expected, drawn.Take(3).Concat(drawn.Skip(7)));
-            Assert.Equal("(3360,2350)-(3360,2650)", drawn[3]);
-            Assert.StartsWith("(3360,2650)-(2640,", drawn[4]);
-            Assert.StartsWith("(2640,", drawn[5]);
-            Assert.EndsWith("-(3360,2350)", drawn[6]);
+            Assert.Equal(expected, Drawn());
         }
 
         [Theory]

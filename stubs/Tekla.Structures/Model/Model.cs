@@ -50,14 +50,6 @@ namespace Tekla.Structures.Model
         {
             return new WorkPlaneHandler();
         }
-
-        /// <summary>
-        /// The in-memory model has nothing to commit.
-        /// </summary>
-        public bool CommitChanges()
-        {
-            return true;
-        }
     }
 
     /// <summary>
