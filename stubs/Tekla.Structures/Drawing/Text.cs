@@ -89,8 +89,6 @@ namespace Tekla.Structures.Drawing
         /// Height of the characters on paper, in millimetres.
         /// </summary>
         public double Height { get; set; } = 2.5;
-
-        public string Name { get; set; } = "Arial";
     }
 
     public enum TextAlignment

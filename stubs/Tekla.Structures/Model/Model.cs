@@ -117,14 +117,6 @@ namespace Tekla.Structures.Model
         }
 
         /// <summary>
-        /// The plane with the origin and axes, which are given in global coordinates.
-        /// </summary>
-        public TransformationPlane(Point origin, Vector axisX, Vector axisY)
-            : this(new CoordinateSystem(origin, axisX, axisY))
-        {
-        }
-
-        /// <summary>
         /// From the plane's coordinates to global ones.
         /// </summary>
         public Matrix TransformationMatrixToGlobal { get; }

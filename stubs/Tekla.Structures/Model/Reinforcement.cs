@@ -120,10 +120,6 @@ namespace Tekla.Structures.Model
     /// </summary>
     public class RebarGeometry
     {
-        public RebarGeometry() : this(new PolyLine(), 0, new ArrayList())
-        {
-        }
-
         public RebarGeometry(PolyLine shape, double diameter, ArrayList bendingRadiuses)
         {
             this.Shape = shape;
@@ -157,7 +153,5 @@ namespace Tekla.Structures.Model
         public double Angle { get; set; }
 
         public double Radius { get; set; }
-
-        public double Length { get; set; }
     }
 }
