@@ -91,7 +91,7 @@ positionValues.Add("cs_general_text57");
 positionValues.Add("cs_general_text58");positionValues.Add("cs_general_text59");positionValues.Add("cs_general_text60");positionValues.Add("cs_general_text61");positionValues.Add("cs_general_text62");positionValues.Add("cs_general_text63");
 positionValues.Add("cs_general_text64");
 
-return positionValues;}private List<string> CreateTextPosition(){
+return positionValues.ConvertAll(Loc.Localization.GetText);}private List<string> CreateTextPosition(){
 List<string> symbolTypeList=new List<string>();string txtplan=Loc.Localization.GetText("cs_general_text46"); symbolTypeList.Add(txtplan);
 string txtabove=Loc.Localization.GetText("cs_general_text51"); symbolTypeList.Add(txtabove);
 string txtbelow=Loc.Localization.GetText("cs_general_text52"); symbolTypeList.Add(txtbelow);
