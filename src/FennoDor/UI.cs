@@ -40,6 +40,7 @@ namespace pelnovel
         public static void DrawPlane(CoordinateSystem planeCoord, Color lineColor, Color textColor, string comment)
         {
             GraphicsDrawer GD = new GraphicsDrawer();
+            planeCoord = new CoordinateSystem(planeCoord.Origin, new Vector(planeCoord.AxisX), new Vector(planeCoord.AxisY));
 
             Vector planeNormal = planeCoord.AxisX.Cross(planeCoord.AxisY);
             planeNormal.Normalize(1500);

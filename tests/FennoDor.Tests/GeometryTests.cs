@@ -259,12 +259,14 @@ namespace FennoDor.Tests
         [Fact]
         public void DrawPlaneDrawsTheThreeAxesAndTheirNames()
         {
-            UI.DrawPlane(new CoordinateSystem(new Point(100, 200, 0), new Vector(2, 0, 0), new Vector(0, 5, 0)), UI.red, UI.blue, "plane");
+            CoordinateSystem plane = new CoordinateSystem(new Point(100, 200, 0), new Vector(2, 0, 0), new Vector(0, 5, 0));
+            UI.DrawPlane(plane, UI.red, UI.blue, "plane");
 
             List<GraphicsDrawer.DrawnItem> drawn = GraphicsDrawer.Drawn;
             Assert.Equal(new[] { new Point(1600, 200, 0), new Point(100, 1700, 0), new Point(100, 200, 1500) },
                 drawn.Where(item => item.Kind == "LineSegment").Select(item => item.Points[1]).ToArray());
             Assert.Equal(new[] { "X", "Y", "Z", "plane" }, drawn.Where(item => item.Kind == "Text").Select(item => item.Text).ToArray());
+            Assert.Equal(new[] { new Vector(2, 0, 0), new Vector(0, 5, 0) }, new[] { plane.AxisX, plane.AxisY });
         }
 
         [Fact]
