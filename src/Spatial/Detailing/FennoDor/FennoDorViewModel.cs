@@ -517,7 +517,7 @@ namespace FennoDor
                 this.cbMark4UnitsInd = value;
                 OnPropertyChanged("CbMark4UnitsInd");
 
-                if (this.LbMark4RightBInd >= 0)
+                if (this.LbMark4RightBInd >= 0 && value >= 0)
                 {
                     for (int i = 0; i < Mark2Items.Length; i++)
                     {
@@ -705,7 +705,7 @@ namespace FennoDor
             string[] tmp = mark1Items.Split(Separator, StringSplitOptions.RemoveEmptyEntries);
             int dwgType = 0;
 
-            if (select < tmp.Length)
+            if (select >= 0 && select < tmp.Length)
             {
                 string[] subTmp = tmp[select].Split('.');
                 if (int.TryParse(subTmp[0], out dwgType))
