@@ -589,7 +589,7 @@ namespace FennoDor
             {
                 this.lbMark3RightBInd = value;
                 OnPropertyChanged("LbMark3RightBInd");
-                StuffIsVisibleMark1 = SetAttrMark1Visibility(Mark1Items, value);
+                StuffIsVisibleMark1 = GetAttrMarkVisibility(Mark1Items, value);
             }
         }
 
@@ -630,7 +630,7 @@ namespace FennoDor
             {
                 this.lbMark4RightBInd = value;
                 OnPropertyChanged("LbMark4RightBInd");
-                StuffIsVisible = SetAttrMark1Visibility(Mark2Items, this.LbMark4RightBInd);
+                StuffIsVisible = GetAttrMarkVisibility(Mark2Items, this.LbMark4RightBInd);
             }
         }
 
@@ -665,27 +665,27 @@ namespace FennoDor
         }
 
         /*
-         * Writes value into the field at position index of the dot-separated entry
-         * at position select, if that entry is a length or size attribute with four fields.
+         * Writes value into the field at position fieldIndex of the dot-separated entry
+         * at position entryIndex, if that entry is a length or size attribute with four fields.
          */
-        private void UpdateAttrMarkSettings(ref string markItems, int select, int value, int index)
+        private void UpdateAttrMarkSettings(ref string markItems, int entryIndex, int value, int fieldIndex)
         {
-            string[] tmp = markItems.Split(Separator, StringSplitOptions.RemoveEmptyEntries);
+            string[] entries = markItems.Split(Separator, StringSplitOptions.RemoveEmptyEntries);
             int dwgType = 0;
 
-            if (select >= tmp.Length)
+            if (entryIndex >= entries.Length)
                 return;
-            string[] subTmp = tmp[select].Split('.');
-            if (int.TryParse(subTmp[0], out dwgType))
+            string[] fields = entries[entryIndex].Split('.');
+            if (int.TryParse(fields[0], out dwgType))
             {
                 if (dwgType == pelnovel.Drawings.GetPartCodeValue(pelnovel.Drawings.DrawingPartMark.AttributePartTypes.Length) ||
                     dwgType == pelnovel.Drawings.GetPartCodeValue(pelnovel.Drawings.DrawingPartMark.AttributePartTypes.Size))
                 {
-                    if (subTmp.Length == 4)
+                    if (fields.Length == 4)
                     {
-                        subTmp[index] = value.ToString();
-                        tmp[select] = string.Join(".", subTmp);
-                        markItems = string.Join(Separator[0], tmp);
+                        fields[fieldIndex] = value.ToString();
+                        entries[entryIndex] = string.Join(".", fields);
+                        markItems = string.Join(Separator[0], entries);
                     }
                 }
             }
@@ -696,28 +696,28 @@ namespace FennoDor
          * or size attribute, return "Visible" else "Hidden"
          */
 
-        private Visibility SetAttrMark1Visibility(string mark1Items, int select)
+        private Visibility GetAttrMarkVisibility(string markItems, int entryIndex)
         {
-            bool bIsPosMark = false;
+            bool isLengthOrSize = false;
 
-            if (mark1Items.Length <= 0)
+            if (markItems.Length <= 0)
                 return Visibility.Hidden;
-            string[] tmp = mark1Items.Split(Separator, StringSplitOptions.RemoveEmptyEntries);
+            string[] entries = markItems.Split(Separator, StringSplitOptions.RemoveEmptyEntries);
             int dwgType = 0;
 
-            if (select >= 0 && select < tmp.Length)
+            if (entryIndex >= 0 && entryIndex < entries.Length)
             {
-                string[] subTmp = tmp[select].Split('.');
-                if (int.TryParse(subTmp[0], out dwgType))
+                string[] fields = entries[entryIndex].Split('.');
+                if (int.TryParse(fields[0], out dwgType))
                 {
                     if (dwgType == pelnovel.Drawings.GetPartCodeValue(pelnovel.Drawings.DrawingPartMark.AttributePartTypes.Length) ||
                         dwgType == pelnovel.Drawings.GetPartCodeValue(pelnovel.Drawings.DrawingPartMark.AttributePartTypes.Size))
                     {
-                        bIsPosMark = true;
+                        isLengthOrSize = true;
                     }
                 }
             }
-            if (bIsPosMark)
+            if (isLengthOrSize)
                 return Visibility.Visible;
             else
                 return Visibility.Hidden;
