@@ -12,17 +12,17 @@ namespace FennoDor
     public partial class UserDefinedDialog : Window, INotifyPropertyChanged
     {
         #region Fields
-        private ObservableCollection<string> m_stringForOutput;
+        private ObservableCollection<string> m_rightListEntries;
         private string m_tBoxAttribute = string.Empty;
         #endregion
         #region Delegates and Events
         public event PropertyChangedEventHandler PropertyChanged;
         #endregion
         #region Constructors
-        public UserDefinedDialog(ObservableCollection<string> stringForOutput, string dialogTitle)
+        public UserDefinedDialog(ObservableCollection<string> rightListEntries, string dialogTitle)
         {
             this.DataContext = this;
-            m_stringForOutput = stringForOutput;
+            m_rightListEntries = rightListEntries;
             Title = dialogTitle;
             InitializeComponent();
         }
@@ -42,7 +42,7 @@ namespace FennoDor
         private void Button_Click(object sender, RoutedEventArgs e)
         {
             if (TBoxAttribute != string.Empty)
-                m_stringForOutput.Add(TBoxAttribute);
+                m_rightListEntries.Add(TBoxAttribute);
             Close();
         }
         private void Button_Click_1(object sender, RoutedEventArgs e)

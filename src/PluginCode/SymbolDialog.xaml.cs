@@ -12,7 +12,7 @@ namespace FennoDor
     public partial class SymbolDialog : Window, INotifyPropertyChanged
     {
         #region Fields
-        private ObservableCollection<string> m_stringForOutput;
+        private ObservableCollection<string> m_rightListEntries;
         private ObservableCollection<string> m_cbSymbolFile = new ObservableCollection<string>();
         private int m_cbSymbolFileIndex = 0;
         private ObservableCollection<string> m_cboxSymbolNumber = new ObservableCollection<string>();
@@ -22,10 +22,10 @@ namespace FennoDor
         public event PropertyChangedEventHandler PropertyChanged;
         #endregion
         #region Constructors
-        public SymbolDialog(ObservableCollection<string> stringForOutput)
+        public SymbolDialog(ObservableCollection<string> rightListEntries)
         {
             this.DataContext = this;
-            m_stringForOutput = stringForOutput;
+            m_rightListEntries = rightListEntries;
             InitializeComponent();
             LoadAttributes();
         }
@@ -96,15 +96,11 @@ namespace FennoDor
         }
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            string textlineForAutodefarr = string.Empty;
-            if ((textlineForAutodefarr = GetText())!= string.Empty)
+            string symbolText = string.Empty;
+            if ((symbolText = GetText())!= string.Empty)
             {
-                bool value1 = textlineForAutodefarr != string.Empty;
-                bool value2 = true;
-                bool flag = value1 == value2;
-
-                if (flag)
-                    m_stringForOutput.Add(textlineForAutodefarr);
+                if (symbolText != string.Empty)
+                    m_rightListEntries.Add(symbolText);
                     Close();
             }
         }
