@@ -33,30 +33,30 @@ internal class LevelMarkDrawer
 
 	private View view;
 
-	public LevelMarkDrawer(PluginData a, Part c, View d, List<Point> m)
+	public LevelMarkDrawer(PluginData data, Part modelPart, View drawingView, List<Point> pickedPoints)
 	{
-		view = d;
-		pluginData = a;
-		part = c;
-		if (pelnovel.Compare.GT(m[2].Y, m[0].Y))
+		view = drawingView;
+		pluginData = data;
+		part = modelPart;
+		if (pelnovel.Compare.GT(pickedPoints[2].Y, pickedPoints[0].Y))
 		{
-			m.Reverse();
+			pickedPoints.Reverse();
 		}
-		Point point = m[0];
-		Point point2 = m[2];
-		Point point3 = m[1];
-		direction = (pelnovel.Compare.LT(point2.X, point.X) ? MarkDirection.RightToLeft : MarkDirection.LeftToRight);
-		List<Line> list = CreateLeaderLines(point, point2, point3);
+		Point upperEnd = pickedPoints[0];
+		Point lowerEnd = pickedPoints[2];
+		Point shelfCenter = pickedPoints[1];
+		direction = (pelnovel.Compare.LT(lowerEnd.X, upperEnd.X) ? MarkDirection.RightToLeft : MarkDirection.LeftToRight);
+		List<Line> list = CreateLeaderLines(upperEnd, lowerEnd, shelfCenter);
 		if (list.Count != 3)
 		{
 			return;
 		}
 		leaderLines = list;
-		CreateLevelText(LevelType.Top, out var a2, out var b, out var m2);
-		CreateLevelText(LevelType.Bottom, out var a3, out var b2, out var m3);
-		double num = (pelnovel.Compare.GT(b, b2) ? b : b2) * 1.2;
-		double num2 = (pelnovel.Compare.GT(m2, m3) ? m2 : m3) * 1.2;
-		List<Line> list2 = (frameLines = CreateFrameLines(list[1], num, num2));
+		CreateLevelText(LevelType.Top, out var topText, out var topHeight, out var topWidth);
+		CreateLevelText(LevelType.Bottom, out var bottomText, out var bottomHeight, out var bottomWidth);
+		double frameHalfHeight = (pelnovel.Compare.GT(topHeight, bottomHeight) ? topHeight : bottomHeight) * 1.2;
+		double frameWidth = (pelnovel.Compare.GT(topWidth, bottomWidth) ? topWidth : bottomWidth) * 1.2;
+		List<Line> list2 = (frameLines = CreateFrameLines(list[1], frameHalfHeight, frameWidth));
 		list.ForEach(delegate(Line line)
 		{
 			line.Insert();
@@ -65,24 +65,24 @@ internal class LevelMarkDrawer
 		{
 			line.Insert();
 		});
-		GetLevelTextPoints(list2, out var a4, out var b3);
-		if (!a4.Equals(null) && !b3.Equals(null))
+		GetLevelTextPoints(list2, out var topTextPoint, out var bottomTextPoint);
+		if (!topTextPoint.Equals(null) && !bottomTextPoint.Equals(null))
 		{
-			new Text(view, a4, a2.TextString, a2.Attributes).Insert();
-			new Text(view, b3, a3.TextString, a3.Attributes).Insert();
-			a2.Delete();
-			a3.Delete();
+			new Text(view, topTextPoint, topText.TextString, topText.Attributes).Insert();
+			new Text(view, bottomTextPoint, bottomText.TextString, bottomText.Attributes).Insert();
+			topText.Delete();
+			bottomText.Delete();
 			Point centerPoint2D = pelnovel.Geo.GetCenterPoint2D(frameLines[1].StartPoint, frameLines[1].EndPoint);
-			Point point4 = pelnovel.Geo.GetCenterPoint2D(frameLines[frameLines.Count - 1].StartPoint, frameLines[frameLines.Count - 1].EndPoint);
-			bool num4 = pluginData.CbMark3CreateInd == 0;
-			bool flag = pluginData.CbMark4CreateInd == 0;
-			if (num4)
+			Point bottomLineCenter = pelnovel.Geo.GetCenterPoint2D(frameLines[frameLines.Count - 1].StartPoint, frameLines[frameLines.Count - 1].EndPoint);
+			bool createTopMark = pluginData.CbMark3CreateInd == 0;
+			bool createBottomMark = pluginData.CbMark4CreateInd == 0;
+			if (createTopMark)
 			{
 				InsertPartMark(pluginData.Mark1Items, pluginData.CbMark3TextProp, pluginData.CbTextMark3Attr, pluginData.CbMark3RebarPosInd, new Point(centerPoint2D.X, centerPoint2D.Y), true);
 			}
-			if (flag)
+			if (createBottomMark)
 			{
-				InsertPartMark(pluginData.Mark2Items, pluginData.CbMark4TextProp, pluginData.CbTextMark4Attr, pluginData.CbMark4RebarPosInd, new Point(point4.X, point4.Y), false);
+				InsertPartMark(pluginData.Mark2Items, pluginData.CbMark4TextProp, pluginData.CbTextMark4Attr, pluginData.CbMark4RebarPosInd, new Point(bottomLineCenter.X, bottomLineCenter.Y), false);
 			}
 		}
 	}
