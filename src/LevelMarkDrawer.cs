@@ -87,85 +87,85 @@ internal class LevelMarkDrawer
 		}
 	}
 
-	public bool InsertValueText(string a, int c, int d, int m, string o, Point @as)
+	public bool InsertValueText(string valueText, int units, int format, int precision, string textAttributesFile, Point insertionPoint)
 	{
 		Text.TextAttributes textAttributes = new Text.TextAttributes();
-		if (a != string.Empty)
+		if (valueText != string.Empty)
 		{
-			textAttributes.LoadAttributes(o);
-			pelnovel.Drawings.TextAttribute textAttribute = new pelnovel.Drawings.TextAttribute(c, d, m);
+			textAttributes.LoadAttributes(textAttributesFile);
+			pelnovel.Drawings.TextAttribute textAttribute = new pelnovel.Drawings.TextAttribute(units, format, precision);
 			double Value = 0.0;
 			part.GetReportProperty("WIDTH", ref Value);
-			if (double.TryParse(a, out Value))
+			if (double.TryParse(valueText, out Value))
 			{
 				string textString = pelnovel.Drawings.ReturnDimensionValue(view, Value, textAttribute);
-				new Text(view, @as, textString, textAttributes).Insert();
+				new Text(view, insertionPoint, textString, textAttributes).Insert();
 			}
 		}
 		return true;
 	}
 
-	public pelnovel.Drawings.DrawingPartMark InsertPartMark(string a, string c, string d, int m, Point o, bool @as)
+	public pelnovel.Drawings.DrawingPartMark InsertPartMark(string items, string textAttributesFile, string positionAttributesFile, int partPosition, Point insertionPoint, bool isTopMark)
 	{
 		pelnovel.Drawings.DrawingPartMark drawingPartMark = null;
 		Text.TextAttributes textAttributes = new Text.TextAttributes();
-		textAttributes.LoadAttributes(c);
-		drawingPartMark = new pelnovel.Drawings.DrawingPartMark(part, view, a, c, d, m, "", view.Attributes.Scale);
+		textAttributes.LoadAttributes(textAttributesFile);
+		drawingPartMark = new pelnovel.Drawings.DrawingPartMark(part, view, items, textAttributesFile, positionAttributesFile, partPosition, "", view.Attributes.Scale);
 		Line line = ((direction == MarkDirection.RightToLeft) ? new Line(view, leaderLines[1].StartPoint, leaderLines[1].EndPoint) : new Line(view, leaderLines[1].EndPoint, leaderLines[1].StartPoint));
 		double width = drawingPartMark.TotalSize.Width;
-		o = GetMarkInsertionPoint(textAttributes.Alignment, width, @as);
-		if (@as)
+		insertionPoint = GetMarkInsertionPoint(textAttributes.Alignment, width, isTopMark);
+		if (isTopMark)
 		{
-			o.Y += drawingPartMark.TotalSize.Height + drawingPartMark.TotalSize.Height / 4.0;
+			insertionPoint.Y += drawingPartMark.TotalSize.Height + drawingPartMark.TotalSize.Height / 4.0;
 		}
 		else
 		{
-			o.Y -= drawingPartMark.TotalSize.Height / 4.0;
+			insertionPoint.Y -= drawingPartMark.TotalSize.Height / 4.0;
 		}
-		drawingPartMark.Draw(line, o);
+		drawingPartMark.Draw(line, insertionPoint);
 		return drawingPartMark;
 	}
 
-	public bool CreateLevelText(LevelType a, out Text c, out double d, out double m)
+	public bool CreateLevelText(LevelType levelType, out Text levelText, out double height, out double width)
 	{
 		bool result = false;
 		Text text = null;
-		d = 0.0;
-		m = 0.0;
-		string textProp = ((a == LevelType.Top) ? pluginData.CbMark1TextProp : pluginData.CbMark2TextProp);
-		int unitsInd = ((a == LevelType.Top) ? pluginData.CbMark1UnitsInd : pluginData.CbMark2UnitsInd);
-		int formatInd = ((a == LevelType.Top) ? pluginData.CbMark1FormatInd : pluginData.CbMark2FormatInd);
-		int precisionInd = ((a == LevelType.Top) ? pluginData.CbMark1PrecisionInd : pluginData.CbMark2PrecisionInd);
-		double num2 = part.GetSolid().MaximumPoint.Z;
-		double num3 = part.GetSolid().MinimumPoint.Z;
-		num2 = Math.Round(num2, 3);
-		num3 = Math.Round(num3, 3);
-		string text2 = ((a == LevelType.Top) ? num2.ToString() : num3.ToString());
+		height = 0.0;
+		width = 0.0;
+		string textProp = ((levelType == LevelType.Top) ? pluginData.CbMark1TextProp : pluginData.CbMark2TextProp);
+		int unitsInd = ((levelType == LevelType.Top) ? pluginData.CbMark1UnitsInd : pluginData.CbMark2UnitsInd);
+		int formatInd = ((levelType == LevelType.Top) ? pluginData.CbMark1FormatInd : pluginData.CbMark2FormatInd);
+		int precisionInd = ((levelType == LevelType.Top) ? pluginData.CbMark1PrecisionInd : pluginData.CbMark2PrecisionInd);
+		double topLevel = part.GetSolid().MaximumPoint.Z;
+		double bottomLevel = part.GetSolid().MinimumPoint.Z;
+		topLevel = Math.Round(topLevel, 3);
+		bottomLevel = Math.Round(bottomLevel, 3);
+		string valueText = ((levelType == LevelType.Top) ? topLevel.ToString() : bottomLevel.ToString());
 		Text.TextAttributes attributes = new Text.TextAttributes(textProp);
 		pelnovel.Drawings.TextAttribute valueAttributes = new pelnovel.Drawings.TextAttribute(unitsInd, formatInd, precisionInd);
 		double Value = 0.0;
-		if (double.TryParse(text2, out Value))
+		if (double.TryParse(valueText, out Value))
 		{
-			text2 = pelnovel.Drawings.ReturnDimensionValue(view, Value, valueAttributes);
+			valueText = pelnovel.Drawings.ReturnDimensionValue(view, Value, valueAttributes);
 			if (pelnovel.Compare.GT(Value, 0.0))
 			{
-				text2 = "+" + text2;
+				valueText = "+" + valueText;
 			}
-			text = new Text(view, new Point(), text2, attributes);
+			text = new Text(view, new Point(), valueText, attributes);
 			text.Insert();
-			m = text.Attributes.Frame.GetObjectAlignedBoundingBox().Width;
-			d = text.Attributes.Frame.GetAxisAlignedBoundingBox().Height;
+			width = text.Attributes.Frame.GetObjectAlignedBoundingBox().Width;
+			height = text.Attributes.Frame.GetAxisAlignedBoundingBox().Height;
 			result = true;
 		}
-		c = text;
+		levelText = text;
 		return result;
 	}
 
-	private Point GetMarkInsertionPoint(TextAlignment a, double c, bool d)
+	private Point GetMarkInsertionPoint(TextAlignment alignment, double markWidth, bool isTopMark)
 	{
 		Point result = null;
 		Line line = null;
-		if (d)
+		if (isTopMark)
 		{
 			line = ((direction == MarkDirection.RightToLeft) ? new Line(view, frameLines[1].StartPoint, frameLines[1].EndPoint) : new Line(view, frameLines[1].EndPoint, frameLines[1].StartPoint));
 		}
@@ -173,87 +173,87 @@ internal class LevelMarkDrawer
 		{
 			line = ((direction == MarkDirection.RightToLeft) ? new Line(view, frameLines[frameLines.Count - 1].EndPoint, frameLines[frameLines.Count - 1].StartPoint) : new Line(view, frameLines[frameLines.Count - 1].StartPoint, frameLines[frameLines.Count - 1].EndPoint));
 		}
-		if (a == TextAlignment.Left)
+		if (alignment == TextAlignment.Left)
 		{
 			result = line.StartPoint;
 		}
-		else if (a == TextAlignment.Right)
+		else if (alignment == TextAlignment.Right)
 		{
 			result = line.EndPoint;
-			result.X -= c;
+			result.X -= markWidth;
 		}
 		else
 		{
 			result = pelnovel.Geo.GetCenterPoint2D(line.StartPoint, line.EndPoint);
-			result.X -= c / 2.0;
+			result.X -= markWidth / 2.0;
 		}
 		return result;
 	}
 
-	private List<Line> CreateLeaderLines(Point a, Point c, Point d)
+	private List<Line> CreateLeaderLines(Point upperEnd, Point lowerEnd, Point shelfCenter)
 	{
 		List<Line> list = new List<Line>();
-		double num = ((c.X > a.X) ? (c.X - a.X) : (a.X - c.X));
+		double horizontalDistance = ((lowerEnd.X > upperEnd.X) ? (lowerEnd.X - upperEnd.X) : (upperEnd.X - lowerEnd.X));
 		Line.LineAttributes lineAttributes = new Line.LineAttributes();
 		LineTypeAttributes line = lineAttributes.Line;
 		DrawingColors color = DrawingColors.Black;
 		line.Color = color;
-		Point point = d;
-		double num2 = 20.0 * num / 100.0;
-		num2 = ((direction == MarkDirection.RightToLeft) ? num2 : (-1.0 * num2));
-		point.X -= num2 / 2.0;
-		Line line2 = new Line(view, c, point, lineAttributes);
-		Point point2 = new Point(point);
-		point2.X = point.X + num2;
-		Line item = new Line(view, point, point2, lineAttributes);
-		Line item2 = new Line(view, point2, a, lineAttributes);
+		Point shelfStart = shelfCenter;
+		double shelfLength = 20.0 * horizontalDistance / 100.0;
+		shelfLength = ((direction == MarkDirection.RightToLeft) ? shelfLength : (-1.0 * shelfLength));
+		shelfStart.X -= shelfLength / 2.0;
+		Line line2 = new Line(view, lowerEnd, shelfStart, lineAttributes);
+		Point shelfEnd = new Point(shelfStart);
+		shelfEnd.X = shelfStart.X + shelfLength;
+		Line item = new Line(view, shelfStart, shelfEnd, lineAttributes);
+		Line item2 = new Line(view, shelfEnd, upperEnd, lineAttributes);
 		list.Add(line2);
 		list.Add(item);
 		list.Add(item2);
 		return list;
 	}
 
-	private List<Line> CreateFrameLines(Line a, double c, double d)
+	private List<Line> CreateFrameLines(Line shelf, double halfHeight, double width)
 	{
 		List<Line> list = new List<Line>();
-		Point point2 = ((direction == MarkDirection.RightToLeft) ? new Point(a.StartPoint) : new Point(a.EndPoint));
-		Point point3 = new Point(point2);
-		int num4 = -1 * (int)c;
-		Point centerPoint2D = pelnovel.Geo.GetCenterPoint2D(a.StartPoint, a.EndPoint);
-		int num5 = ((direction == MarkDirection.RightToLeft) ? 1 : (-1));
-		point2.X = centerPoint2D.X - (double)num5 * (d / 2.0);
-		point3.X = centerPoint2D.X + (double)num5 * (d / 2.0);
-		Point point4 = new Point(point2);
-		Point point5 = new Point(point2);
-		Point point6 = new Point(point3);
-		Point point7 = new Point(point3);
-		point4.Y -= num4;
-		point5.Y += num4;
-		point6.Y -= num4;
-		point7.Y += num4;
-		list.Add(new Line(view, point5, point4));
-		list.Add(new Line(view, point4, point6));
-		list.Add(new Line(view, point6, point7));
-		list.Add(new Line(view, point7, point5));
+		Point startSide = ((direction == MarkDirection.RightToLeft) ? new Point(shelf.StartPoint) : new Point(shelf.EndPoint));
+		Point endSide = new Point(startSide);
+		int minusHalfHeight = -1 * (int)halfHeight;
+		Point centerPoint2D = pelnovel.Geo.GetCenterPoint2D(shelf.StartPoint, shelf.EndPoint);
+		int sideSign = ((direction == MarkDirection.RightToLeft) ? 1 : (-1));
+		startSide.X = centerPoint2D.X - (double)sideSign * (width / 2.0);
+		endSide.X = centerPoint2D.X + (double)sideSign * (width / 2.0);
+		Point startTop = new Point(startSide);
+		Point startBottom = new Point(startSide);
+		Point endTop = new Point(endSide);
+		Point endBottom = new Point(endSide);
+		startTop.Y -= minusHalfHeight;
+		startBottom.Y += minusHalfHeight;
+		endTop.Y -= minusHalfHeight;
+		endBottom.Y += minusHalfHeight;
+		list.Add(new Line(view, startBottom, startTop));
+		list.Add(new Line(view, startTop, endTop));
+		list.Add(new Line(view, endTop, endBottom));
+		list.Add(new Line(view, endBottom, startBottom));
 		return list;
 	}
 
-	private void GetLevelTextPoints(List<Line> a, out Point c, out Point d)
+	private void GetLevelTextPoints(List<Line> frame, out Point topPoint, out Point bottomPoint)
 	{
 		Point point = null;
 		Point point2 = null;
-		if (a.Count > 1)
+		if (frame.Count > 1)
 		{
-			c = pelnovel.Geo.GetCenterPoint2D(a[1].StartPoint, a[1].EndPoint);
-			d = pelnovel.Geo.GetCenterPoint2D(a[a.Count - 1].EndPoint, a[a.Count - 1].StartPoint);
-			double num = pelnovel.Geo.GetDistanceBeetveenTwoPoints2D(a[0].StartPoint, a[0].EndPoint) / 4.0;
-			c.Y -= num;
-			d.Y += num;
+			topPoint = pelnovel.Geo.GetCenterPoint2D(frame[1].StartPoint, frame[1].EndPoint);
+			bottomPoint = pelnovel.Geo.GetCenterPoint2D(frame[frame.Count - 1].EndPoint, frame[frame.Count - 1].StartPoint);
+			double offset = pelnovel.Geo.GetDistanceBeetveenTwoPoints2D(frame[0].StartPoint, frame[0].EndPoint) / 4.0;
+			topPoint.Y -= offset;
+			bottomPoint.Y += offset;
 		}
 		else
 		{
-			c = point;
-			d = point2;
+			topPoint = point;
+			bottomPoint = point2;
 		}
 	}
 }
