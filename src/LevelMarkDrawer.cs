@@ -195,9 +195,7 @@ internal class LevelMarkDrawer
 		List<Line> list = new List<Line>();
 		double horizontalDistance = ((lowerEnd.X > upperEnd.X) ? (lowerEnd.X - upperEnd.X) : (upperEnd.X - lowerEnd.X));
 		Line.LineAttributes lineAttributes = new Line.LineAttributes();
-		LineTypeAttributes line = lineAttributes.Line;
-		DrawingColors color = DrawingColors.Black;
-		line.Color = color;
+		lineAttributes.Line.Color = DrawingColors.Black;
 		Point shelfStart = shelfCenter;
 		double shelfLength = 20.0 * horizontalDistance / 100.0;
 		shelfLength = ((direction == MarkDirection.RightToLeft) ? shelfLength : (-1.0 * shelfLength));
@@ -221,8 +219,8 @@ internal class LevelMarkDrawer
 		int minusHalfHeight = -1 * (int)halfHeight;
 		Point centerPoint2D = pelnovel.Geo.GetCenterPoint2D(shelf.StartPoint, shelf.EndPoint);
 		int sideSign = ((direction == MarkDirection.RightToLeft) ? 1 : (-1));
-		startSide.X = centerPoint2D.X - (double)sideSign * (width / 2.0);
-		endSide.X = centerPoint2D.X + (double)sideSign * (width / 2.0);
+		startSide.X = centerPoint2D.X - sideSign * (width / 2.0);
+		endSide.X = centerPoint2D.X + sideSign * (width / 2.0);
 		Point startTop = new Point(startSide);
 		Point startBottom = new Point(startSide);
 		Point endTop = new Point(endSide);
