@@ -152,7 +152,7 @@ namespace FennoDor
 				PickPoints(out viewBase, out listWPts);
 				for (int indo = 0; indo < listWPts.Count; ++indo)
 				{
-					InputList.Add(Tekla.Structures.Drawing.Tools.InputDefinitionFactory.CreateInputDefinition(viewBase, (Point)listWPts[indo]));
+					InputList.Add(Tekla.Structures.Drawing.Tools.InputDefinitionFactory.CreateInputDefinition(viewBase, listWPts[indo]));
 				}
 			}
 			catch (Exception ex)
@@ -167,7 +167,6 @@ namespace FennoDor
 		#region private PickPoints(out )
 		private void PickPoints(out Tekla.Structures.Drawing.ViewBase a_ViewBase, out List<Tekla.Structures.Geometry3d.Point> a_WPickedPoints)
 		{
-			Tekla.Structures.Drawing.StringList stringList = new Tekla.Structures.Drawing.StringList();
 			a_WPickedPoints = new List<Point>();
 			Tekla.Structures.Drawing.ViewBase viewBaseFirstPickPoint=null;
 
@@ -261,8 +260,7 @@ namespace FennoDor
 						SetPlane objSPlane;
 						objSPlane = new SetPlane(Model);
 						objSPlane.Begin(((Tekla.Structures.Drawing.View)drawingPart.GetView()).DisplayCoordinateSystem);
-						LevelMarkDrawer bThis;
-						bThis = new LevelMarkDrawer(Data, modelPart, (Tekla.Structures.Drawing.View)drawingPart.GetView(), points1);
+						new LevelMarkDrawer(Data, modelPart, (Tekla.Structures.Drawing.View)drawingPart.GetView(), points1);
 						View = (Tekla.Structures.Drawing.View)drawingPart.GetView();
 
 						objSPlane.End();
