@@ -184,15 +184,15 @@ namespace pelnovel
             private set { this.rotationXAngles = value; }
         }
 
-        private static double GetArcLenghtBetweenPoints3D(double radius, double angleBetweenPoints, double hook = 0)
+        private static double GetArcLenghtBetweenPoints3D(double diameter, double angleBetweenPoints, double bendingRadius = 0)
         {
             if (angleBetweenPoints <= Math.PI / 2)
             {
-                return radius / 2 / Math.Tan((Math.PI - angleBetweenPoints) / 2);
+                return diameter / 2 / Math.Tan((Math.PI - angleBetweenPoints) / 2);
             }
             else
             {
-                return hook + radius - (hook + radius / 2) / Math.Tan((Math.PI - angleBetweenPoints) / 2);
+                return bendingRadius + diameter - (bendingRadius + diameter / 2) / Math.Tan((Math.PI - angleBetweenPoints) / 2);
             }
         }
 
