@@ -395,7 +395,7 @@ namespace pelnovel
         /// <summary>
         /// Gets the direction angle of the point turned by a right angle from the second point around the first one.
         /// </summary>
-        private static double GetLengthOfLineSegmentPylon(Point point1, Point point2, bool isPlan = true)
+        private static double GetPerpendicularDirectionAngle(Point point1, Point point2, bool inRadians = true)
         {
             bool pointsAreEqual = Geo.CompareTwoPoints2D(point1, point2);
 
@@ -431,17 +431,17 @@ namespace pelnovel
                 angle = angle + 180;
             }
 
-            return angle * (isPlan ? Math.PI / 180 : 1);
+            return angle * (inRadians ? Constants.DEG_TO_RAD : 1);
         }
 
-        private static Point GoToPoint2D(Point moveFrom, double diff, double length, double axisX, double axisY)
+        private static Point GoToPoint2D(Point moveFrom, double distance, double vectorLength, double axisX, double axisY)
         {
-            double ratio = diff / length;
+            double ratio = distance / vectorLength;
             return new Point(moveFrom.X - axisX * ratio, moveFrom.Y - axisY * ratio);
         }
 
         private static List<Point> DrawArc(Point pointOriginal, Point pointFirst, Point pointSecond,
-            double lengthInMeters)
+            double radius)
         {
             if (pointOriginal == null || pointFirst == null || pointSecond == null)
             {
@@ -458,37 +458,37 @@ namespace pelnovel
 
             double angle = ((Math.Atan2(vector1.Y, vector1.X) - Math.Atan2(vector2.Y, vector2.X)) / 2);
             double tan = Math.Abs(Math.Tan(angle));
-            double l1 = lengthInMeters / tan;
-            double length = lengthInMeters;
+            double cutLength = radius / tan;
+            double length = radius;
 
             /* Calculate the cut length and check if it's less than maximum length */
             double vectLength1 = Geo.GetVectorLength2D(vector1);
             double vectLength2 = Geo.GetVectorLength2D(vector2);
             double minLength = Math.Min(vectLength1, vectLength2);
-            if (l1 > minLength)
+            if (cutLength > minLength)
             {
-                l1 = minLength;
+                cutLength = minLength;
                 length = minLength * tan;
             }
 
             // Find the cut points
-            Point p1 = GoToPoint2D(pointOriginal, l1, vectLength1, vector1.X, vector1.Y);
-            Point p2 = GoToPoint2D(pointOriginal, l1, vectLength2, vector2.X, vector2.Y);
+            Point p1 = GoToPoint2D(pointOriginal, cutLength, vectLength1, vector1.X, vector1.Y);
+            Point p2 = GoToPoint2D(pointOriginal, cutLength, vectLength2, vector2.X, vector2.Y);
 
             /* Counting the middle of the found points of intersection */
-            Point p = new Point(pointOriginal.X * 2 - p1.X - p2.X, pointOriginal.Y * 2 - p1.Y - p2.Y);
-            double lengthV = Geo.GetVectorLength2D(p);
-            double lengthV2 = Geo.GetVectorLength2D(l1, length);
+            Point bisector = new Point(pointOriginal.X * 2 - p1.X - p2.X, pointOriginal.Y * 2 - p1.Y - p2.Y);
+            double bisectorLength = Geo.GetVectorLength2D(bisector);
+            double centerDistance = Geo.GetVectorLength2D(cutLength, length);
 
             /* New operating point you have to draw to get the arc */
-            Point p3 = GoToPoint2D(pointOriginal, lengthV2, lengthV, p.X, p.Y);
+            Point center = GoToPoint2D(pointOriginal, centerDistance, bisectorLength, bisector.X, bisector.Y);
 
-            /* get angles between "p3" and points "p2" & "p3" points */
-            double angleMin = Math.Min(GetLengthOfLineSegmentPylon(p3, p2, false),
-                GetLengthOfLineSegmentPylon(p3, p1, false));
+            /* get angles between "center" and points "p2" & "p1" points */
+            double angleMin = Math.Min(GetPerpendicularDirectionAngle(center, p2, false),
+                GetPerpendicularDirectionAngle(center, p1, false));
 
-            double angleMax = Math.Max(GetLengthOfLineSegmentPylon(p3, p2, false),
-                GetLengthOfLineSegmentPylon(p3, p1, false));
+            double angleMax = Math.Max(GetPerpendicularDirectionAngle(center, p2, false),
+                GetPerpendicularDirectionAngle(center, p1, false));
 
             /* Make an array and count values for generating mark points */
             List<Point> result = new List<Point>();
@@ -505,8 +505,8 @@ namespace pelnovel
             // adding points to list
             foreach (double angl in angles)
             {
-                double x = p3.X + Math.Cos(angl * Math.PI / 180 - Math.PI / 2) * length;
-                double y = p3.Y + Math.Sin(angl * Math.PI / 180 - Math.PI / 2) * length;
+                double x = center.X + Math.Cos(angl * Math.PI / 180 - Math.PI / 2) * length;
+                double y = center.Y + Math.Sin(angl * Math.PI / 180 - Math.PI / 2) * length;
                 Point point = new Point(x, y);
                 result.Add(point);
             }
