@@ -537,58 +537,58 @@ namespace pelnovel
 
             // Get the angle between the points
             double bendingValue = (double)geometryBackup.BendingRadiuses[indexPrevious];
-            double radius = geometryBackup.Diameter;
+            double diameter = geometryBackup.Diameter;
 
             List<Point> plane1 = new List<Point>();
             plane1.Add(original);
             plane1.Add(pointFirst);
             plane1.Add(pointSecond);
-            double isClockwise = (PolygonOperation.GetPolygonOrientation(plane1) ?  (-1) :  (1));
-            double counterClockwise = (isClockwise) * (Math.PI / 2);
-            double dataInset = (bendingValue + (radius / 2));
+            double orientationSign = (PolygonOperation.GetPolygonOrientation(plane1) ?  (-1) :  (1));
+            double rightAngle = (orientationSign) * (Math.PI / 2);
+            double dataInset = (bendingValue + (diameter / 2));
 
-            Point arc1Ma1 = Geo.GetPointByAngleDistance2D(original, pointFirst,  counterClockwise, dataInset);
-            Point arc1Ma2 = Geo.GetPointByAngleDistance2D(pointFirst, original,  (-counterClockwise), dataInset);
+            Point arc1Ma1 = Geo.GetPointByAngleDistance2D(original, pointFirst,  rightAngle, dataInset);
+            Point arc1Ma2 = Geo.GetPointByAngleDistance2D(pointFirst, original,  (-rightAngle), dataInset);
 
-            Point arc2Ma1 = Geo.GetPointByAngleDistance2D(pointFirst, pointSecond,  counterClockwise, dataInset);
-            Point arc2Ma2 = Geo.GetPointByAngleDistance2D(pointSecond, pointFirst,  (-counterClockwise), dataInset);
+            Point arc2Ma1 = Geo.GetPointByAngleDistance2D(pointFirst, pointSecond,  rightAngle, dataInset);
+            Point arc2Ma2 = Geo.GetPointByAngleDistance2D(pointSecond, pointFirst,  (-rightAngle), dataInset);
 
             Line line1 = new Line(arc1Ma1, arc1Ma2);
             Line line2 = new Line(arc2Ma1, arc2Ma2);
             LineSegment intersection = Intersection.LineToLine(line1, line2);
 
-            List<Point> p1 = new List<Point>();
-            Intersect.IntersectLineToCircle2D(original, pointFirst, intersection.Point1, dataInset, ref p1);
+            List<Point> intersections = new List<Point>();
+            Intersect.IntersectLineToCircle2D(original, pointFirst, intersection.Point1, dataInset, ref intersections);
 
             Point important = null;
-            if (p1.Count > 0)
+            if (intersections.Count > 0)
             {
                 // find point not to close to 'original'
                 // algoritm: find firs intersection, if samller than _some_ value, then, 'move' forward to look for second intersection.
-                Point p = p1[0];
-                Point t = pointFirst;
-                while (important == null && Compare.NZ(Geo.GetDistanceBeetveenTwoPoints3D(p, t)))
+                Point candidate = intersections[0];
+                Point target = pointFirst;
+                while (important == null && Compare.NZ(Geo.GetDistanceBeetveenTwoPoints3D(candidate, target)))
                 {
-                    Point testPointMedium = Geo.MovePointOnLine(p, t, Geo.GetDistanceBeetveenTwoPoints3D(p, t) / 2);
-                    Point testPointSecond = Geo.GetPointByAngleDistance2D(testPointMedium, t, counterClockwise, 1000);
+                    Point testPointMedium = Geo.MovePointOnLine(candidate, target, Geo.GetDistanceBeetveenTwoPoints3D(candidate, target) / 2);
+                    Point testPointSecond = Geo.GetPointByAngleDistance2D(testPointMedium, target, rightAngle, 1000);
 
                     Intersect.IntersectLineToCircle2D(testPointMedium, testPointSecond, intersection.Point1,
-                        bendingValue + radius, ref p1);
-                    if (p1.Count == 1)
+                        bendingValue + diameter, ref intersections);
+                    if (intersections.Count == 1)
                     {
-                        important = p;
+                        important = candidate;
                     }
-                    else if (p1.Count > 0)
+                    else if (intersections.Count > 0)
                     {
-                        p = testPointMedium;
-                        if (Compare.LE(Geo.GetDistanceBeetveenTwoPoints3D(p1[0], p1[p1.Count - 1]), 5))
+                        candidate = testPointMedium;
+                        if (Compare.LE(Geo.GetDistanceBeetveenTwoPoints3D(intersections[0], intersections[intersections.Count - 1]), 5))
                         {
-                            important = p;
+                            important = candidate;
                         }
                     }
                     else
                     {
-                        t = testPointMedium;
+                        target = testPointMedium;
                     }
                 }
             }
