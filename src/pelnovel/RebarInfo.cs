@@ -78,7 +78,7 @@ namespace pelnovel
             Tekla.Structures.Model.RebarGeometry newGeometry = null;
             LineSegment newShapeBasedOnHooks = null;
             bool reversed = false;
-            double spacing = 0;
+            double yAngle = 0;
 
             double nomDia = 0;
             try
@@ -103,7 +103,7 @@ namespace pelnovel
             }
 
             this.UpdatePointsOnHooksDrop(geometryWithoutHooks, ref originalPoints,
-                out freshPoints, out newGeometry, out newShapeBasedOnHooks, out reversed, out spacing);
+                out freshPoints, out newGeometry, out newShapeBasedOnHooks, out reversed, out yAngle);
             this.GetLengths(originalPoints);
             this.GetPositions(geometry, nomDia);
             this.UpdatePoints(originalPoints);
@@ -116,7 +116,7 @@ namespace pelnovel
 
             this.ForEach(segment => segment.Round(1));
 
-            this.UpdateCircleLengths(freshPoints, newGeometry, newShapeBasedOnHooks, reversed, spacing);
+            this.UpdateCircleLengths(freshPoints, newGeometry, newShapeBasedOnHooks, reversed, yAngle);
             this.FindLongestSegment();
         }
 
@@ -607,12 +607,12 @@ namespace pelnovel
         private void UpdatePointsOnHooksDrop(Tekla.Structures.Model.RebarGeometry geometryWithoutHooks,
             ref List<Point> shape,
             out List<Point> freshPoints, out Tekla.Structures.Model.RebarGeometry newGeometry, out LineSegment axis1,
-            out bool driped, out double yAngle)
+            out bool reversed, out double yAngle)
         {
             freshPoints = null;
             newGeometry = null;
             axis1 = null;
-            driped = false;
+            reversed = false;
             yAngle = 0;
 
             if (!(this.Parent is CircleRebarGroup) || this.Geometry.BendingRadiuses.Count <= 0)
@@ -683,7 +683,7 @@ namespace pelnovel
                     Point tmp = centralToAxis;
                     centralToAxis = rotatedToAxis;
                     rotatedToAxis = tmp;
-                    driped = true;
+                    reversed = true;
                 }
                 else
                 {
@@ -1289,7 +1289,7 @@ namespace pelnovel
         }
 
         private void UpdateCircleLengths(List<Point> freshPoints, Tekla.Structures.Model.RebarGeometry newGeometry,
-            LineSegment axis1, bool driped, double yAngle)
+            LineSegment axis1, bool reversed, double yAngle)
         {
             if (freshPoints == null || newGeometry == null)
             {
@@ -1335,7 +1335,7 @@ namespace pelnovel
                 bendingAngle = 360 * (length / circumference);
             }
 
-            if (!driped)
+            if (!reversed)
             {
                 rotationAngle *= -1;
             }
