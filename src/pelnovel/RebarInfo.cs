@@ -663,7 +663,7 @@ namespace pelnovel
                     }
                     else
                     {
-                        yAngle = Geo.GetAngle3D(zero, aO, aM) * (180 / Math.PI);
+                        yAngle = Geo.GetAngle3D(zero, aO, aM) * Constants.RAD_TO_DEG;
                     }
 
                     if (Compare.LT(aM.Z, aO.Z))
@@ -1313,7 +1313,7 @@ namespace pelnovel
                 if (Compare.GE(bendingAngle, 360))
                 {
                     Point diameterPoint = new Point(radius, newGeometry.Diameter, 0);
-                    rotationAngle = Geo.GetAngle3D(zero, radiusPoint, diameterPoint) * (180 / Math.PI);
+                    rotationAngle = Geo.GetAngle3D(zero, radiusPoint, diameterPoint) * Constants.RAD_TO_DEG;
                 }
             }
             else
@@ -1322,7 +1322,7 @@ namespace pelnovel
                 double turns = Geo.GetDistanceBeetveenTwoPoints3D(axis1.Point1, axis1.Point2) / spacing;
                 length = circumference * turns;
                 double ratio = spacing / radius;
-                rotationAngle = Math.Asin(ratio) * (180 / Math.PI);
+                rotationAngle = Math.Asin(ratio) * Constants.RAD_TO_DEG;
                 if (double.IsNaN(rotationAngle))
                 {
                     rotationAngle = 90;
