@@ -105,7 +105,7 @@ namespace pelnovel
             this.UpdatePointsOnHooksDrop(geometryWithoutHooks, ref originalPoints,
                 out freshPoints, out newGeometry, out newShapeBasedOnHooks, out reversed, out yAngle);
             this.GetLengths(originalPoints);
-            this.GetPositions(geometry, nomDia);
+            this.CorrectLengthsWithArcs(geometry, nomDia);
             this.UpdatePoints(originalPoints);
             if (this.summaryType == SummaryType.RealTeklaLength)
             {
@@ -965,9 +965,9 @@ namespace pelnovel
         /// Corrects the segment lengths with the arc lengths of the bends.
         /// </summary>
         /// <param name="geometry">shape data got from teklstructures model</param>
-        private void GetPositions(RebarGeometry geometry, double diameter)
+        private void CorrectLengthsWithArcs(RebarGeometry geometry, double diameter)
         {
-            List<double> dangles = (List<double>)GetArcLengths(geometry);
+            List<double> arcLengths = (List<double>)GetArcLengths(geometry);
             List<double> newlength = new List<double>();
 
             List<Point> points = geometry.Shape.Points.Cast<Point>().ToList();
@@ -980,8 +980,8 @@ namespace pelnovel
                 Point p2 = new Point(points[c]);
 
                 // move p1 forward
-                Vector v211 = new Vector(p2 - p1);
-                double v211Length = v211.Normalize();
+                Vector direction = new Vector(p2 - p1);
+                direction.Normalize();
 
                 double bendFrom = this.BendingYAngles.Count > c
                     ? this.BendingYAngles[c]
@@ -994,8 +994,8 @@ namespace pelnovel
                 if (c + 1 < points.Count && Compare.GT(Math.Abs(bendFrom), 90))
                 {
                     Point p3 = new Point(points[c + 1]);
-                    double offsetLineAngle = (double)geometry.BendingRadiuses[c - 1] + geometry.Diameter / 2;
-                    List<Point> pointsArc = DrawArc(p2, p1, p3, offsetLineAngle);
+                    double arcRadius = (double)geometry.BendingRadiuses[c - 1] + geometry.Diameter / 2;
+                    List<Point> pointsArc = DrawArc(p2, p1, p3, arcRadius);
                     Point p1A1 = Geo.GetClosestPointBetweenPointAndLineSegment3D(pointsArc[1], p1, p2, true);
                     Point p2A1 = Geo.GetClosestPointBetweenPointAndLineSegment3D(pointsArc[2], p1, p2, true);
 
@@ -1021,18 +1021,18 @@ namespace pelnovel
                     bisector.Normalize();
                     double halfAngle = Geo.GetAngle3D(p2, p2 + toPrevious, p2 + bisector);
                     double shift = diameter / 2 / Math.Tan(halfAngle);
-                    p2 += v211 * shift;
+                    p2 += direction * shift;
                 }
                 else if (c < points.Count - 1)
                 {
-                    p2 += v211 * (diameter / 2);
+                    p2 += direction * (diameter / 2);
                 }
 
                 if (c > 1 && Compare.GT(Math.Abs(bendBefor), 90) && (c - 2 >= 0))
                 {
                     Point p3 = new Point(points[c - 2]);
-                    double offsetLineAngle = (double)geometry.BendingRadiuses[c - 2] + geometry.Diameter / 2;
-                    List<Point> pointsArc = DrawArc(p1, p2, p3, offsetLineAngle);
+                    double arcRadius = (double)geometry.BendingRadiuses[c - 2] + geometry.Diameter / 2;
+                    List<Point> pointsArc = DrawArc(p1, p2, p3, arcRadius);
                     Point p1A1 = Geo.GetClosestPointBetweenPointAndLineSegment3D(pointsArc[1], p2, p1, true);
                     Point p2A1 = Geo.GetClosestPointBetweenPointAndLineSegment3D(pointsArc[2], p2, p1, true);
 
@@ -1059,11 +1059,11 @@ namespace pelnovel
                     bisector.Normalize();
                     double halfAngle = Geo.GetAngle3D(p1, p1 + toNext, p1 + bisector);
                     double shift = diameter / 2 / Math.Tan(halfAngle);
-                    p1 -= v211 * shift;
+                    p1 -= direction * shift;
                 }
                 else if (c != 1)
                 {
-                    p1 -= v211 * (diameter / 2);
+                    p1 -= direction * (diameter / 2);
                 }
 
                 double value = Tekla.Structures.Geometry3d.Distance.PointToPoint(p1, p2);
@@ -1080,7 +1080,7 @@ namespace pelnovel
             plane.End();
             for (int f = 0; f < Count; f++)
             {
-                this[f] = this[f] + (dangles[f] - newlength[f]);
+                this[f] = this[f] + (arcLengths[f] - newlength[f]);
             }
         }
 
@@ -1188,8 +1188,8 @@ namespace pelnovel
                     if (i + 1 < originalPoints.Count && Compare.GT(Math.Abs(bendingYAngles[i]), 90))
                     {
                         Point pC = new Point(originalPoints[i + 1]);
-                        double offsetLineAngle = (double)this.Geometry.BendingRadiuses[i - 1] + this.Geometry.Diameter / 2;
-                        List<Point> pointsArc = DrawArc(pB, pA, pC, offsetLineAngle);
+                        double arcRadius = (double)this.Geometry.BendingRadiuses[i - 1] + this.Geometry.Diameter / 2;
+                        List<Point> pointsArc = DrawArc(pB, pA, pC, arcRadius);
                         Point p1 =
                             Geo.GetClosestPointBetweenPointAndLineSegment3D(pointsArc[1], pA, pB, true);
                         Point p2 =
@@ -1211,8 +1211,8 @@ namespace pelnovel
                     {
                         // ramie 2 ==> punkt C na drugą stronę
                         Point pC = new Point(originalPoints[i - 2]);
-                        double offsetLineAngle = (double)this.Geometry.BendingRadiuses[i - 2] + this.Geometry.Diameter / 2;
-                        List<Point> pointsArc = DrawArc(pA, pB, pC, offsetLineAngle);
+                        double arcRadius = (double)this.Geometry.BendingRadiuses[i - 2] + this.Geometry.Diameter / 2;
+                        List<Point> pointsArc = DrawArc(pA, pB, pC, arcRadius);
                         Point p1 =
                             Geo.GetClosestPointBetweenPointAndLineSegment3D(pointsArc[1], pB, pA, true);
                         Point p2 =
