@@ -225,7 +225,7 @@ namespace pelnovel
             return arcLengths;
         }
 
-        private static void GetAngles3D(LineSegment lineSegment, ref double minimalAngleXDouble, ref double yAngle)
+        private static void GetAngles3D(LineSegment lineSegment, ref double xAngle, ref double yAngle)
         {
             Point p1 = lineSegment.Point1;
             Point p2 = lineSegment.Point2;
@@ -253,7 +253,7 @@ namespace pelnovel
                 }
             }
 
-            minimalAngleXDouble = rotationTowardsZ2;
+            xAngle = rotationTowardsZ2;
 
             crossedZ = new Vector(p2 - p1);
             Vector xV = new Vector(1, 0, 0);
@@ -277,7 +277,7 @@ namespace pelnovel
 
             if (Compare.LT(rotationTowardsZ2, 0))
             {
-                minimalAngleXDouble = -minimalAngleXDouble;
+                xAngle = -xAngle;
             }
 
             yAngle = rotationTowardsZ2;
@@ -1123,15 +1123,15 @@ namespace pelnovel
 
             plane.Begin(new CoordinateSystem(originalPoints[0], subB, subA));
 
-            double minimalAngleXDouble = 0;
+            double xAngle = 0;
             double yAngle = 0;
 
             IndexOfLongestSegment2D = 0;
             IndexOfLongestSegment3D = 0;
 
-            GetAngles3D(new LineSegment(originalPoints[0], originalPoints[1]), ref minimalAngleXDouble,
+            GetAngles3D(new LineSegment(originalPoints[0], originalPoints[1]), ref xAngle,
                 ref yAngle);
-            this.RotationXAngles.Add(minimalAngleXDouble);
+            this.RotationXAngles.Add(xAngle);
             this.BendingYAngles.Add(yAngle);
 
             for (int i1 = 1; i1 < originalPoints.Count - 1; i1++)
@@ -1156,9 +1156,9 @@ namespace pelnovel
                 plane.Begin(new CoordinateSystem(ptA, subB, new Vector(0, 1000, 0)));
 
                 // Obracany jest układ współrzędnych nie punkt [ptB]
-                GetAngles3D(new LineSegment(ptA, ptB), ref minimalAngleXDouble, ref yAngle);
+                GetAngles3D(new LineSegment(ptA, ptB), ref xAngle, ref yAngle);
                 BendingYAngles.Add(yAngle);
-                RotationXAngles.Add(minimalAngleXDouble);
+                RotationXAngles.Add(xAngle);
             }
 
             for (int i1 = 0; i1 < originalPoints.Count * 2 - 2; i1++)
