@@ -1173,8 +1173,8 @@ namespace pelnovel
                 setPlane.Add(originalPoints);
                 setPlane.Begin(Geo.GetCoordinateSystemFromPolygon(originalPoints));
 
-                Segment s = new Segment();
-                double c = double.MinValue;
+                Segment longestSegment = new Segment();
+                double longest2D = double.MinValue;
 
                 for (int i = 1; i < originalPoints.Count; i++)
                 {
@@ -1244,15 +1244,15 @@ namespace pelnovel
                             originalPoints[i]));
                     }
 
-                    if (this[this.Count - 1] > s)
+                    if (this[this.Count - 1] > longestSegment)
                     {
-                        s = this[this.Count - 1];
+                        longestSegment = this[this.Count - 1];
                         IndexOfLongestSegment3D = i;
                     }
 
-                    if (Compare.GT(length2D, c))
+                    if (Compare.GT(length2D, longest2D))
                     {
-                        c = length2D;
+                        longest2D = length2D;
                         IndexOfLongestSegment2D = i;
                     }
                 }
