@@ -739,10 +739,10 @@ namespace pelnovel
                     }
 
                     // switched points
-                    Line u = new Line(firstElementRotateHook, originalPoints[originalPoints.Count - 2]);
-                    Line l = new Line(originalPoints[originalPoints.Count - 3], hideRefPpint);
+                    Line hookLine = new Line(firstElementRotateHook, originalPoints[originalPoints.Count - 2]);
+                    Line legLine = new Line(originalPoints[originalPoints.Count - 3], hideRefPpint);
 
-                    LineSegment lu = Intersection.LineToLine(u, l);
+                    LineSegment lu = Intersection.LineToLine(hookLine, legLine);
                     DrawArcProportionally(firstElementRotateHook, lu.Point1, hideRefPpint, this.Geometry,
                         this.Geometry.BendingRadiuses.Count - 1);
 
@@ -866,10 +866,10 @@ namespace pelnovel
                     }
 
                     // switched poins
-                    Line u = new Line(firstElementRotateHook, originalPoints[1]);
-                    Line l = new Line(originalPoints[2], refPoint);
+                    Line hookLine = new Line(firstElementRotateHook, originalPoints[1]);
+                    Line legLine = new Line(originalPoints[2], refPoint);
 
-                    LineSegment lu = Intersection.LineToLine(u, l);
+                    LineSegment lu = Intersection.LineToLine(hookLine, legLine);
                     DrawArcProportionally(firstElementRotateHook, lu.Point1, refPoint, this.Geometry,
                         0);
 
