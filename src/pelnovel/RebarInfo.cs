@@ -1422,14 +1422,14 @@ namespace pelnovel
                 return new Segment(segment1.Length + segment2.Length, segment1.ToArray());
             }
 
-            public static Segment operator +(Segment segment1, double segment2)
+            public static Segment operator +(Segment segment1, double addedLength)
             {
                 if (segment1 == null)
                 {
                     throw new ArgumentNullException();
                 }
 
-                return new Segment(segment1.Length + segment2, segment1.ToArray());
+                return new Segment(segment1.Length + addedLength, segment1.ToArray());
             }
 
             public static bool operator <(Segment segment1, Segment segment2)
