@@ -1687,7 +1687,7 @@ namespace pelnovel
 
             private bool UpdateHook(RebarHookData activeHook)
             {
-                bool newline = false;
+                bool radiusRemoved = false;
                 if (activeHook.Shape != RebarHookData.RebarHookShapeEnum.NO_HOOK)
                 {
                     int countOriginalPoints = this.Shape.Points.Count;
@@ -1696,13 +1696,13 @@ namespace pelnovel
                         if ((Compare.GE(activeHook.Angle, -180) && Compare.LT(activeHook.Angle, -90)) ||
                             (Compare.GT(activeHook.Angle, 90) && Compare.LE(activeHook.Angle, 180)))
                         {
-                            newline = true;
+                            radiusRemoved = true;
                             this.BendingRadiuses.RemoveAt(1);
                         }
                     }
                 }
 
-                return newline;
+                return radiusRemoved;
             }
         }
     }
