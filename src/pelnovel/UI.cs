@@ -128,11 +128,11 @@ namespace pelnovel
         /// </summary>
         /// <param name="p1">Start Point</param>
         /// <param name="p2">End Point</param>
-        /// <param name="textColor"></param>
-        public static void DrawLine(Point p1, Point p2, Color textColor)
+        /// <param name="lineColor"></param>
+        public static void DrawLine(Point p1, Point p2, Color lineColor)
         {
             GraphicsDrawer GD = new GraphicsDrawer();
-            GD.DrawLineSegment(p1, p2, textColor);
+            GD.DrawLineSegment(p1, p2, lineColor);
         }
         /// <summary>
         /// Draw input LineSegment
@@ -372,7 +372,7 @@ namespace pelnovel
 
             this.helpKeyword = "html/comp_settings.htm" + "#errmsg" + number + "$" + "er" + number;
 
-            this.GetHelpFilePath();
+            this.ResolveHelpFilePath();
 
             if (!File.Exists(this.helpFilePath))
             {
@@ -453,8 +453,7 @@ namespace pelnovel
 
         private void OpenHelpFile(KeyEventArgs e)
         {
-            Key key = e.Key;
-            if (key != Key.F1)
+            if (e.Key != Key.F1)
                 return;
             e.Handled = true;
             Help.ShowHelp((Control)null, this.helpFilePath, this.helpKeyword);
@@ -462,7 +461,7 @@ namespace pelnovel
 
         private void form_Load(object sender, EventArgs e)
         {
-            this.GetHelpFilePath();
+            this.ResolveHelpFilePath();
 
             if (!File.Exists(this.helpFilePath))
                 return;
@@ -494,20 +493,20 @@ namespace pelnovel
             Tekla.Structures.Dialog.HelpViewer.DisplayHelpTopic(this.helpKeyword);
         }
 
-        private void GetHelpFilePath()
+        private void ResolveHelpFilePath()
         {
-            string empty = string.Empty;
-            Misc.GetTeklaAdvancedOption("XSDOTNETPATH", ref empty);
-            string path = Path.Combine(empty, this.helpFilePath);
+            string folder = string.Empty;
+            Misc.GetTeklaAdvancedOption("XSDOTNETPATH", ref folder);
+            string path = Path.Combine(folder, this.helpFilePath);
             if (!File.Exists(path))
             {
-                Misc.GetTeklaAdvancedOption("XSBINPATH", ref empty);
-                path = Path.Combine(empty, this.helpFilePath);
+                Misc.GetTeklaAdvancedOption("XSBINPATH", ref folder);
+                path = Path.Combine(folder, this.helpFilePath);
             }
             if (!File.Exists(path))
             {
-                Misc.GetTeklaAdvancedOption("XSMACROPATH", ref empty);
-                path = Path.Combine(Path.Combine(empty, "UI_help\\En"), this.helpFilePath);
+                Misc.GetTeklaAdvancedOption("XSMACROPATH", ref folder);
+                path = Path.Combine(Path.Combine(folder, "UI_help\\En"), this.helpFilePath);
             }
 
             this.helpFilePath = path;
