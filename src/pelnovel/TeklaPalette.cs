@@ -12,7 +12,7 @@ namespace pelnovel
     {
         #region define colors
 
-        private readonly Color[] cp = new Color[] 
+        private readonly Color[] palette_colors = new Color[] 
         {
             Color.FromArgb(000, 00, 00), // 0 Black
             Color.FromArgb(157, 157, 169), // 1 Gray
@@ -109,8 +109,8 @@ namespace pelnovel
 
         private const int width = 20; // width of the color labels inside the text box
 
-        private Form _f;
-        private TextBox _b; //contains used text box
+        private Form _dialog;
+        private TextBox _active_box; //contains used text box
         private Boolean _use_color; //is color preview active?
 
         private TextBox[] _c; 
@@ -137,7 +137,7 @@ namespace pelnovel
             // dynamically created items
             for (int i = 0; i != 15; i++) // total colors = 15
             {
-                this.Items.Add((ToolStripItem)GetMenuItem(i));
+                this.Items.Add(GetMenuItem(i));
             }
         }
         #endregion
@@ -151,13 +151,13 @@ namespace pelnovel
         [Category("pelnovel")]
         public Form Dialog
         {
-            get { return _f; }
+            get { return _dialog; }
             set
             {
-                _f = value;
+                _dialog = value;
                 if (null != value)
                 {
-                    _f.Load += new System.EventHandler(_action_Dialog_Load);
+                    _dialog.Load += new System.EventHandler(_action_Dialog_Load);
                 }
             }
         }
@@ -401,8 +401,8 @@ namespace pelnovel
             // create image for menu item
             Bitmap _img = new Bitmap(25,25);
             Graphics _g = System.Drawing.Graphics.FromImage(_img);
-            SolidBrush _b = new SolidBrush(cp[colorNum]);
-            _g.FillRectangle(_b, 0, 0, 25, 25);
+            SolidBrush _brush = new SolidBrush(palette_colors[colorNum]);
+            _g.FillRectangle(_brush, 0, 0, 25, 25);
 
             // create menu item 
             ToolStripMenuItem _item = new ToolStripMenuItem("Color " + colorNum.ToString(), _img);
@@ -422,22 +422,22 @@ namespace pelnovel
                 ToolStripMenuItem _item = sender as ToolStripMenuItem;
                 
                 // set text into box
-                _b.Text = _item.Tag.ToString();
+                _active_box.Text = _item.Tag.ToString();
 
                 // store_colors / update_dialog
-                _store_text(_b, _item.Tag.ToString());
+                _store_text(_active_box, _item.Tag.ToString());
             }
         }
 
         #endregion code region created items
 
-        void _store_text(TextBox text, String color)
+        void _store_text(TextBox box, String color)
         {
-            if (null != _f)
+            if (null != _dialog)
             {
-                if (_f is FormBase)
+                if (_dialog is FormBase)
                 {
-                    ((FormBase)_f).SetAttributeValue(text, color);
+                    ((FormBase)_dialog).SetAttributeValue(box, color);
                 }
             }
         }
@@ -447,17 +447,17 @@ namespace pelnovel
         private void _add_label(TextBox box)
         {
             Int32 i_shift;
-            Int32 i_width;
+            Int32 i_direction;
 
             if (box.TextAlign == HorizontalAlignment.Right)
             {
                 i_shift = 0;
-                i_width = +1;
+                i_direction = +1;
             }
             else // left or center
             {
                 i_shift = box.Width - width;
-                i_width = -1;
+                i_direction = -1;
             }
 
             Label _lc = new Label();
@@ -470,7 +470,7 @@ namespace pelnovel
             _lc.Size = new Size(width, box.Height - 4);
             _lc.Location = new Point(i_shift, 0);
             _lc.Cursor = Cursors.Default;
-            _lc.MouseClick += new MouseEventHandler(_action_mpr);
+            _lc.MouseClick += new MouseEventHandler(_action_mouse_press);
             
 
             Label _lp = new Label();
@@ -479,7 +479,7 @@ namespace pelnovel
             _lp.Text = String.Empty;
             _lp.BackColor = SystemColors.Window;
             _lp.Size = new Size(width, box.Height - 4);
-            _lp.Location = new Point(i_shift + (_lc.Width * i_width), 0);
+            _lp.Location = new Point(i_shift + (_lc.Width * i_direction), 0);
             _lp.Cursor = Cursors.Default;
             _lp.BorderStyle = BorderStyle.FixedSingle;
             _lp.Visible = false;
@@ -487,7 +487,7 @@ namespace pelnovel
             box.TextChanged += new System.EventHandler(_action_txt_changed);
         }
 
-        private void _action_txt_changed(Object sender, EventArgs a)
+        private void _action_txt_changed(Object sender, EventArgs e)
         {
             if (sender is TextBox)
             {
@@ -499,10 +499,10 @@ namespace pelnovel
 
         private void _action_txt_changed(TextBox box)
         {
-            Control[] _p = box.Controls.Find(box.Name + "_pl", true); // find panel
-            if (0 != _p.Length)
+            Control[] _found = box.Controls.Find(box.Name + "_pl", true); // find panel
+            if (0 != _found.Length)
             {
-                Label _lp = _p[0] as Label;
+                Label _lp = _found[0] as Label;
                 Int32 color;
                 if (_use_color && Int32.TryParse(box.Text, out color))
                 {
@@ -551,7 +551,7 @@ namespace pelnovel
             this.Size = new Size(i_pallete_width, i_height);
         }
 
-        private void _action_mpr(Object sender, MouseEventArgs mev)
+        private void _action_mouse_press(Object sender, MouseEventArgs mev)
         {
             TextBox sender_box = ((Label)sender).Parent as TextBox;
 
@@ -560,8 +560,8 @@ namespace pelnovel
             // mark_black_option
             ((ToolStripMenuItem)this.Items[0]).Visible = _is_black(sender_box);
             
-            // here is a trick. We use _b only in event handler for color selecting, so we can use it as current color indicator here
-            _b = sender_box;
+            // here is a trick. We use _active_box only in event handler for color selecting, so we can use it as current color indicator here
+            _active_box = sender_box;
 
             this.Show(sender_box, new Point(-2, sender_box.Size.Height - 2));
         }
