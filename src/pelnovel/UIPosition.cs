@@ -31,7 +31,7 @@ namespace pelnovel
         {
             _winform = dialog;
 
-            WFinit();
+            InitRegistryName();
 
             _winform.FormClosed += _winform_FormClosed;
             _winform.Load       += _winform_OnLoad;
@@ -53,7 +53,7 @@ namespace pelnovel
 
             if (_wpfwindow == null) return;
 
-            WFinit();
+            InitRegistryName();
 
             _wpfwindow.Closed         += _wpf_OnClosed;
             _wpfwindow.ContentRendered+= _wpf_OnContentRendered;
@@ -72,14 +72,14 @@ namespace pelnovel
 
 
 
-        private static Rectangle winformBounds(Window a)
+        private static Rectangle winformBounds(Window window)
         {
-            return new System.Drawing.Rectangle((int)a.Left, (int)a.Top, (int)a.Width, (int)a.Height);
+            return new System.Drawing.Rectangle((int)window.Left, (int)window.Top, (int)window.Width, (int)window.Height);
         }
 
-        private static Screen getwinformScreen(Window a)
+        private static Screen getwinformScreen(Window window)
         {
-            return Screen.FromPoint(new System.Drawing.Point((int)a.Left, (int)a.Top));
+            return Screen.FromPoint(new System.Drawing.Point((int)window.Left, (int)window.Top));
         }
 
         private void _winform_OnDeactivate(object sender, EventArgs e)
@@ -92,7 +92,7 @@ namespace pelnovel
             checkTopWindow();
         }
 
-        private void WFinit()
+        private void InitRegistryName()
         {
             _winform_registry = string.Empty;
 
@@ -155,8 +155,7 @@ namespace pelnovel
 
             try
             {
-                var hklm = Registry.CurrentUser;
-                var AppRegKey = hklm.OpenSubKey(REGKEY + name);
+                var AppRegKey = Registry.CurrentUser.OpenSubKey(REGKEY + name);
 
                 if (AppRegKey == null)
                     return false;
@@ -236,8 +235,7 @@ namespace pelnovel
 
             try
             {
-                var hklm = Registry.CurrentUser;
-                var reg = hklm.CreateSubKey(REGKEY + name);
+                var reg = Registry.CurrentUser.CreateSubKey(REGKEY + name);
                 reg.SetValue("Left", coords.X);
                 reg.SetValue("Top", coords.Y);
                 reg.SetValue("ScreenName", screen.DeviceName);
@@ -277,12 +275,12 @@ namespace pelnovel
 
             if (success_f)
             {
-                var result = false;
+                var screenFound = false;
                 foreach (Screen s in monitor)
                 {
                     if (s.DeviceName.Equals(screenNameMem))
                     {
-                        result = true;
+                        screenFound = true;
 
                         winform_height = s.WorkingArea.Height;
                         winform_width = s.WorkingArea.Width;
@@ -290,7 +288,7 @@ namespace pelnovel
                         windowForm_default_size = windowForm_size;
                     }
                 }
-                if (!result)
+                if (!screenFound)
                 {
                     screenNameMem = monitor[0].DeviceName;
                 }
@@ -345,8 +343,8 @@ namespace pelnovel
             }
             else
             {
-                _wpfwindow.Left = (int)windowForm_default_size.X;
-                _wpfwindow.Top = (int)windowForm_default_size.Y;
+                _wpfwindow.Left = windowForm_default_size.X;
+                _wpfwindow.Top = windowForm_default_size.Y;
             }
         }
 
