@@ -31,16 +31,16 @@ namespace pelnovel.Extensions
             TimeSpan duration, object property)
         {
             var storyboard = new Storyboard();
-            var daColor = new DoubleAnimation
+            var animation = new DoubleAnimation
             {
                 BeginTime = new TimeSpan(0)
             };
-            daColor.SetValue(Storyboard.TargetNameProperty, element.Name);
-            Storyboard.SetTargetProperty(daColor, new PropertyPath(property));
-            daColor.From = from;
-            daColor.To = to;
-            daColor.Duration = new Duration(duration);
-            storyboard.Children.Add(daColor);
+            animation.SetValue(Storyboard.TargetNameProperty, element.Name);
+            Storyboard.SetTargetProperty(animation, new PropertyPath(property));
+            animation.From = from;
+            animation.To = to;
+            animation.Duration = new Duration(duration);
+            storyboard.Children.Add(animation);
 
             storyboard.Begin((FrameworkElement)VisualTreeHelper.GetParent(element));
         }
@@ -55,8 +55,8 @@ namespace pelnovel.Extensions
                 DependencyObject child = VisualTreeHelper.GetChild(root, i);
                 if (child is T dependencyObject)
                     yield return dependencyObject;
-                foreach (T root1 in FindVisualChildren<T>(child))
-                    yield return root1;
+                foreach (T descendant in FindVisualChildren<T>(child))
+                    yield return descendant;
             }
         }
 
@@ -78,9 +78,7 @@ namespace pelnovel.Extensions
         {
             List<UIElement> controlList = new List<UIElement>();
 
-            bool add = path == null || path == string.Empty;
-
-            if (add)
+            if (path == null || path == string.Empty)
                 return controlList;
 
             string[] controlPath = path.Split(new char[] { '/', '\\' }, StringSplitOptions.RemoveEmptyEntries);
@@ -112,12 +110,12 @@ namespace pelnovel.Extensions
                 }
                 else
                 {
-                    DependencyObject ctrlById = GetControlByName(control, item);
+                    DependencyObject ctrlByName = GetControlByName(control, item);
 
-                    if (ctrlById == null)
+                    if (ctrlByName == null)
                         return controlList;
 
-                    control = ctrlById;
+                    control = ctrlByName;
                 }
             }
             controlList.Add((UIElement)control);
