@@ -45,7 +45,7 @@ namespace pelnovel
           else if (typeof(Label).IsAssignableFrom(controll.GetType()) && (controll as Label).Content is string)
             (controll as Label).Content = Localization.GetText((controll as Label).Content as string);
           else if (typeof(TextBlock).IsAssignableFrom(controll.GetType()) && (controll as TextBlock).Text != null)
-            (controll as TextBlock).Text = Localization.GetText((controll as TextBlock).Text as string);
+            (controll as TextBlock).Text = Localization.GetText((controll as TextBlock).Text);
         }
       }
     }
