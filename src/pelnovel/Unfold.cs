@@ -186,20 +186,20 @@ namespace pelnovel
 
             Point coordSmallestUnfoldPoint;
             Point coordSmallestUnfoldPoint1;
-            double firstFoldAngle;
+            double lengthBeforeSegment;
 
             rebarGeometries = rebarMesh.GetRebarGeometries(true);
 
             coordSmallestUnfoldPoint = (Point)((RebarGeometry)rebarGeometries[0]).Shape.Points[0];
             coordSmallestUnfoldPoint1 = (Point)((RebarGeometry)rebarGeometries[0]).Shape.Points[1];
-            firstFoldAngle = UnfoldMeshCalcFoldAngle((RebarGeometry)rebarGeometries[0], 1);
+            lengthBeforeSegment = UnfoldMeshCalcLengthBeforeSegment((RebarGeometry)rebarGeometries[0], 1);
 
             if (unfoldByLongest)
             {
                 rebar1LongestIndex = UnfoldMeshCalcLongestIndex(((RebarGeometry)rebarGeometries[0]).Shape);
                 coordSmallestUnfoldPoint = (Point)((RebarGeometry)rebarGeometries[0]).Shape.Points[rebar1LongestIndex - 1];
                 coordSmallestUnfoldPoint1 = (Point)((RebarGeometry)rebarGeometries[0]).Shape.Points[rebar1LongestIndex];
-                firstFoldAngle = UnfoldMeshCalcFoldAngle((RebarGeometry)rebarGeometries[0], rebar1LongestIndex);
+                lengthBeforeSegment = UnfoldMeshCalcLengthBeforeSegment((RebarGeometry)rebarGeometries[0], rebar1LongestIndex);
                 unfoldByLongestRebarPlane1.Begin(coordSmallestUnfoldPoint, coordSmallestUnfoldPoint1,  (Point)((RebarGeometry)rebarGeometries[1]).Shape.Points[rebar1LongestIndex - 1]);
                 rebarGeometries = rebarMesh.GetRebarGeometries(true);
             }
@@ -211,7 +211,7 @@ namespace pelnovel
             {
                 LineSegment lines = new LineSegment();
                 lines.Point1 = (Point)((RebarGeometry)rebarGeometries[i]).Shape.Points[rebar1LongestIndex - 1];
-                lines.Point1.X -= firstFoldAngle;
+                lines.Point1.X -= lengthBeforeSegment;
                 lines.Point2 = new Point(lines.Point1.X + firstLength, lines.Point1.Y, lines.Point1.Z);
 
                 if (coordSmallestUnfoldPoint == null)
@@ -388,25 +388,25 @@ namespace pelnovel
             return horizontalDistance;
         }
 
-        private static double UnfoldMeshCalcFoldAngle(RebarGeometry rebarGeom, int addIncrement)
+        private static double UnfoldMeshCalcLengthBeforeSegment(RebarGeometry rebarGeom, int segmentEndIndex)
         {
             ArrayList bendingRadiuses = rebarGeom.BendingRadiuses;
             double diameter = rebarGeom.Diameter;
-            double firstFoldAngle = 0.0;
+            double lengthBeforeSegment = 0.0;
 
-            for (int i = 0; i < addIncrement - 1; i++)
+            for (int i = 0; i < segmentEndIndex - 1; i++)
             {
                 Point p0 = (Point)rebarGeom.Shape.Points[i];
                 Point p1 = (Point)rebarGeom.Shape.Points[i + 1];
-                firstFoldAngle += Geo.GetDistanceBeetveenTwoPoints3D(p0, p1);
+                lengthBeforeSegment += Geo.GetDistanceBeetveenTwoPoints3D(p0, p1);
 
                 if (i != 0)
                 {
                     Point p2 = (Point)rebarGeom.Shape.Points[i-1];
                     double bendRadiusAddM = (double)bendingRadiuses[UnfoldMeshDistanceIterator(0, bendingRadiuses.Count - 1, i - 1)] + diameter/2;
                     double bendAngle1 = Geo.VectorAngle(p0, p2, p0, p1);
-                    firstFoldAngle -= bendRadiusAddM / Math.Tan(bendAngle1 / 2);
-                    firstFoldAngle += 2 * Math.PI * bendRadiusAddM * ( ( Math.PI/2 - bendAngle1 / 2 ) / ( 2*Math.PI ) );
+                    lengthBeforeSegment -= bendRadiusAddM / Math.Tan(bendAngle1 / 2);
+                    lengthBeforeSegment += 2 * Math.PI * bendRadiusAddM * ( ( Math.PI/2 - bendAngle1 / 2 ) / ( 2*Math.PI ) );
                 }
 
                 if (i + 2 < rebarGeom.Shape.Points.Count)
@@ -414,25 +414,25 @@ namespace pelnovel
                     Point p3 = (Point)rebarGeom.Shape.Points[i + 2];
                     double bendRadiusAddS = (double)bendingRadiuses[UnfoldMeshDistanceIterator(0, bendingRadiuses.Count - 1, i)] + diameter/2;
                     double bendAngle0 = Geo.VectorAngle(p1, p0, p1, p3);
-                    firstFoldAngle -= bendRadiusAddS / Math.Tan(bendAngle0 / 2);
-                    firstFoldAngle += 2 * Math.PI * bendRadiusAddS * ( (Math.PI/2 - bendAngle0 / 2 ) / ( 2*Math.PI ) );
+                    lengthBeforeSegment -= bendRadiusAddS / Math.Tan(bendAngle0 / 2);
+                    lengthBeforeSegment += 2 * Math.PI * bendRadiusAddS * ( (Math.PI/2 - bendAngle0 / 2 ) / ( 2*Math.PI ) );
                 }
             }
 
-            if (addIncrement - 1 > 0)
+            if (segmentEndIndex - 1 > 0)
             {
-                double bendRadiusAddS = (double)bendingRadiuses[UnfoldMeshDistanceIterator(0, bendingRadiuses.Count - 1, addIncrement - 2)] + diameter/2;
+                double bendRadiusAddS = (double)bendingRadiuses[UnfoldMeshDistanceIterator(0, bendingRadiuses.Count - 1, segmentEndIndex - 2)] + diameter/2;
                 double bendAngle0 = Geo.VectorAngle(
-                    (Point)rebarGeom.Shape.Points[addIncrement - 1],
-                    (Point)rebarGeom.Shape.Points[addIncrement - 2],
-                    (Point)rebarGeom.Shape.Points[addIncrement - 1],
-                    (Point)rebarGeom.Shape.Points[addIncrement]
+                    (Point)rebarGeom.Shape.Points[segmentEndIndex - 1],
+                    (Point)rebarGeom.Shape.Points[segmentEndIndex - 2],
+                    (Point)rebarGeom.Shape.Points[segmentEndIndex - 1],
+                    (Point)rebarGeom.Shape.Points[segmentEndIndex]
                 );
-                firstFoldAngle -= bendRadiusAddS / Math.Tan(bendAngle0 / 2);
-                firstFoldAngle += 2 * Math.PI * bendRadiusAddS*((Math.PI/2 - bendAngle0 / 2)/ (2* Math.PI ));
+                lengthBeforeSegment -= bendRadiusAddS / Math.Tan(bendAngle0 / 2);
+                lengthBeforeSegment += 2 * Math.PI * bendRadiusAddS*((Math.PI/2 - bendAngle0 / 2)/ (2* Math.PI ));
             }
                     
-            return firstFoldAngle;
+            return lengthBeforeSegment;
         }
 
 
@@ -540,7 +540,7 @@ namespace pelnovel
         #endregion
 
         private static
-        LineSegment UnfoldRebarGeometry(RebarGeometry rebarGeometry, Model model, bool unfoldByLongest, int addIncrement = 1)
+        LineSegment UnfoldRebarGeometry(RebarGeometry rebarGeometry, Model model, bool unfoldByLongest, int segmentEndIndex = 1)
         {
             if (rebarGeometry.Shape.Points.Count < 3)
             {
@@ -551,9 +551,9 @@ namespace pelnovel
              * If the unfold point should be got from the longest line segment
              * The longest shape line segment is calculated/found. 
              */
-            double firstFoldAngle = 0.0;
+            double lengthBeforeSegment = 0.0;
             double firstLength    = 0.0;
-            int longestPointIndex = addIncrement;
+            int longestPointIndex = segmentEndIndex;
             LineSegment unfoldLine = new LineSegment();
             SetPlane setPlane = new SetPlane(model);
             List<Point> rebarPoints = new List<Point>();
@@ -575,7 +575,7 @@ namespace pelnovel
             {
                 longestPointIndex = UnfoldMeshCalcLongestIndex(rebarGeometry.Shape);
             }
-            firstFoldAngle = UnfoldMeshCalcFoldAngle(rebarGeometry, longestPointIndex);
+            lengthBeforeSegment = UnfoldMeshCalcLengthBeforeSegment(rebarGeometry, longestPointIndex);
 
             // Detail Plane: https://support.tekla.com/detailing_plugin_development/working_with_details#creating_a_plane
             SetPlane detailPlane = new SetPlane(model);
@@ -585,9 +585,9 @@ namespace pelnovel
             detailPlane.Begin(rebarPoints[longestPointIndex - 1], rebarPoints[longestPointIndex], BendHelpPoint);
 
             unfoldLine.Point1 = new Point(0, rebarPoints[longestPointIndex - 1].Y, rebarPoints[longestPointIndex].Z);
-            unfoldLine.Point1.X -= firstFoldAngle;
+            unfoldLine.Point1.X -= lengthBeforeSegment;
             
-            unfoldLine.Point2 = new Point(firstLength - firstFoldAngle, unfoldLine.Point1.Y, unfoldLine.Point1.Z);
+            unfoldLine.Point2 = new Point(firstLength - lengthBeforeSegment, unfoldLine.Point1.Y, unfoldLine.Point1.Z);
             detailPlane.RemoveAllPoints();
             detailPlane.Add(new Point[2] { unfoldLine.Point1, unfoldLine.Point2 });
             detailPlane.End();
