@@ -108,7 +108,7 @@ namespace pelnovel
                     }
                     else 
                     {
-                        unfoldPoints.Add(UnfoldRebarGeometry((RebarGeometry)((RebarGroup)rebarGroupList[0]).GetRebarGeometries(true)[0], model, true));
+                        unfoldPoints.Add(UnfoldRebarGeometry((RebarGeometry)rebarGroupList[0].GetRebarGeometries(true)[0], model, true));
                     }
                 }
             }
@@ -168,7 +168,7 @@ namespace pelnovel
 
             rightOverhang = Math.Min(straightOverhang, crossOverhang);
             // Get the maximum Height spacing between straight and transverse rebars
-            maxHeightSpacing = HighestDouble(Math.Max(highestStraightRebarCoordY, bendingRadiusDiameter), Math.Max(highestCrossRebarCoordY, bendingRadiusDiameter));
+            maxHeightSpacing = SmallerInMagnitude(Math.Max(highestStraightRebarCoordY, bendingRadiusDiameter), Math.Max(highestCrossRebarCoordY, bendingRadiusDiameter));
             if (rebarMesh.CrossBarLocation == Tekla.Structures.Model.RebarMesh.RebarMeshCrossBarLocationEnum.LOCATION_ABOVE)
             {
                 maxHeightSpacing *= -1;
@@ -235,7 +235,7 @@ namespace pelnovel
             }
             /* Transverse Rebars */
 
-            int j = 0; 
+            int distanceIndex = 0; 
             int maxIndex = rebarMesh.CrossDistances.Count - 1;
             ArrayList distances = rebarMesh.CrossDistances;
             var rebarSpacings = new List<double>();
@@ -279,11 +279,11 @@ namespace pelnovel
                 Point intersectPoint = Intersect.IntersectionPointBetweenTwoLinesegments3D(firstRebarStraightPoint, secondRebarStraightPoint, coordSmallestUnfoldPoint, coordSmallestUnfoldPoint1, true);
                 Point closestPoint = UnfoldMeshClosestPointOnLine(firstRebarStraightPoint, secondRebarStraightPoint, intersectPoint);
 
-                double translationAngle = closestPoint.X - coordSmallestUnfoldPoint.X;
+                double xShift = closestPoint.X - coordSmallestUnfoldPoint.X;
 
                 LineSegment crossRebar = new LineSegment();
-                crossRebar.Point1.X = firstRebarStraightPoint.X - translationAngle + crossOffset + rightOverhang;
-                crossRebar.Point2.X = secondRebarStraightPoint.X - translationAngle + crossOffset + rightOverhang;
+                crossRebar.Point1.X = firstRebarStraightPoint.X - xShift + crossOffset + rightOverhang;
+                crossRebar.Point2.X = secondRebarStraightPoint.X - xShift + crossOffset + rightOverhang;
                 crossRebar.Point1.Z = maxHeightSpacing;
                 crossRebar.Point2.Z = maxHeightSpacing;
                 crossRebar.Point1.Y = firstRebarStraightPoint.Y;
@@ -305,7 +305,7 @@ namespace pelnovel
                 crossRebar.Point1 = leftCrossRebarLeftHook;
                 crossRebar.Point2 = rightCrossRebarLeftHook;
 
-                crossOffset += (double)distances[UnfoldMeshDistanceIterator(0, maxIndex, j++)];
+                crossOffset += (double)distances[UnfoldMeshDistanceIterator(0, maxIndex, distanceIndex++)];
 
                 if(unfoldByLongest)
                 {
@@ -337,7 +337,7 @@ namespace pelnovel
         }
 
         #region helpfull methods
-        private static double HighestDouble(double a, double b)
+        private static double SmallerInMagnitude(double a, double b)
         {
             if(Compare.LT(Math.Abs(a), Math.Abs(b)))
             {
@@ -440,15 +440,15 @@ namespace pelnovel
         int UnfoldMeshCalcLongestIndex(PolyLine points)
         {
             int longestPointIndex = 1;
-            double lenght = double.MinValue;
+            double longestLength = double.MinValue;
             for (int i = 1; i < points.Points.Count; i++)
             {
                 Point p0 = (Point)points.Points[i - 1];
                 Point p1 = (Point)points.Points[i];
-                double maxLenght = Geo.GetDistanceBeetveenTwoPoints3D(p0, p1);
-                if (lenght < maxLenght)
+                double segmentLength = Geo.GetDistanceBeetveenTwoPoints3D(p0, p1);
+                if (longestLength < segmentLength)
                 {
-                    lenght = maxLenght;
+                    longestLength = segmentLength;
                     longestPointIndex = i;
                 }
             }
