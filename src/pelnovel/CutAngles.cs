@@ -226,62 +226,62 @@ namespace pelnovel {
             zCutLine *= -1;
           }
           {
-            double di2 = ConvertToDegrees(vx.GetAngleBetween(midLineVecHp1));
-            double di3 = ReturnVerticalAngle(xCutLine,
+            double sawAngle = ConvertToDegrees(vx.GetAngleBetween(midLineVecHp1));
+            double bevelAngle = ReturnVerticalAngle(xCutLine,
             zCutLine);
-            if (endType == 1) {
-              di2 = 180 - di2;
+            if (endType == EndSide) {
+              sawAngle = 180 - sawAngle;
               if (CheckSmallerBreadth(p1,
               p2,
               p3,
-              endType) == 1) {
-                EndTopSaw1 = di2;
-                EndTopBevel1 = di3;
-                EndBottomSaw1 = 180 - di2;
-                EndBottomBevel1 = 180 - di3;
+              endType) == FirstBreadth) {
+                EndTopSaw1 = sawAngle;
+                EndTopBevel1 = bevelAngle;
+                EndBottomSaw1 = 180 - sawAngle;
+                EndBottomBevel1 = 180 - bevelAngle;
                 if (bothSides) {
-                  EndTopSaw2 = di2;
-                  EndTopBevel2 = di3;
-                  EndBottomSaw2 = 180 - di2;
-                  EndBottomBevel2 = 180 - di3;
+                  EndTopSaw2 = sawAngle;
+                  EndTopBevel2 = bevelAngle;
+                  EndBottomSaw2 = 180 - sawAngle;
+                  EndBottomBevel2 = 180 - bevelAngle;
                 }
               }else {
-                EndTopSaw2 = di2;
-                EndTopBevel2 = di3;
-                EndBottomSaw2 = 180 - di2;
-                EndBottomBevel2 = 180 - di3;
+                EndTopSaw2 = sawAngle;
+                EndTopBevel2 = bevelAngle;
+                EndBottomSaw2 = 180 - sawAngle;
+                EndBottomBevel2 = 180 - bevelAngle;
                 if (bothSides) {
-                  EndTopSaw1 = di2;
-                  EndTopBevel1 = di3;
-                  EndBottomSaw1 = 180 - di2;
-                  EndBottomBevel1 = 180 - di3;
+                  EndTopSaw1 = sawAngle;
+                  EndTopBevel1 = bevelAngle;
+                  EndBottomSaw1 = 180 - sawAngle;
+                  EndBottomBevel1 = 180 - bevelAngle;
                 }
               }
             }else {
               if (CheckSmallerBreadth(p1,
               p2,
               p3,
-              endType) == 1) {
-                StartTopSaw1 = di2;
-                StartTopBevel1 = di3;
-                StartBottomSaw1 = 180 - di2;
-                StartBottomBevel1 = 180 - di3;
+              endType) == FirstBreadth) {
+                StartTopSaw1 = sawAngle;
+                StartTopBevel1 = bevelAngle;
+                StartBottomSaw1 = 180 - sawAngle;
+                StartBottomBevel1 = 180 - bevelAngle;
                 if (bothSides) {
-                  StartTopSaw2 = di2;
-                  StartTopBevel2 = di3;
-                  StartBottomSaw2 = 180 - di2;
-                  StartBottomBevel2 = 180 - di3;
+                  StartTopSaw2 = sawAngle;
+                  StartTopBevel2 = bevelAngle;
+                  StartBottomSaw2 = 180 - sawAngle;
+                  StartBottomBevel2 = 180 - bevelAngle;
                 }
               }else {
-                StartTopSaw2 = di2;
-                StartTopBevel2 = di3;
-                StartBottomSaw2 = 180 - di2;
-                StartBottomBevel2 = 180 - di3;
+                StartTopSaw2 = sawAngle;
+                StartTopBevel2 = bevelAngle;
+                StartBottomSaw2 = 180 - sawAngle;
+                StartBottomBevel2 = 180 - bevelAngle;
                 if (bothSides) {
-                  StartTopSaw1 = di2;
-                  StartTopBevel1 = di3;
-                  StartBottomSaw1 = 180 - di2;
-                  StartBottomBevel1 = 180 - di3;
+                  StartTopSaw1 = sawAngle;
+                  StartTopBevel1 = bevelAngle;
+                  StartBottomSaw1 = 180 - sawAngle;
+                  StartBottomBevel1 = 180 - bevelAngle;
                 }
               }
             }
@@ -616,18 +616,18 @@ namespace pelnovel {
     }
     private double ReturnVerticalAngle(Vector v1, Vector v2) {
       double angle = 0;
-      double distance = ConvertToDegrees(v1.GetAngleBetween(v2));
+      double angleBetween = ConvertToDegrees(v1.GetAngleBetween(v2));
       Vector cross = v1.GetNormal().Cross(v2.GetNormal()).GetNormal();
       if (Compare.GT(cross.Y,
       0)) {
-        angle = 360 - distance;
+        angle = 360 - angleBetween;
       }else {
-        angle = distance;
+        angle = angleBetween;
       }
       return angle;
     }
-    private double ConvertToDegrees(double v) {
-      return v * (180 / Math.PI);
+    private double ConvertToDegrees(double radians) {
+      return radians * Constants.RAD_TO_DEG;
     }
     private int CheckPanelEnds(Part beam) {
       int endType = EndSide;
