@@ -313,29 +313,29 @@ namespace FennoDor
 		}
 
 		#endregion private void GetValuesFromDialog()
-		#region private void GetValuesFor1_4(ref int a_Value, int a_DefaultValue)
-		private void GetValuesFor1_4(ref int a_Value, int a_DefaultValue)
+		#region private void SetDefaultValue(ref int a_Value, int a_DefaultValue)
+		private void SetDefaultValue(ref int a_Value, int a_DefaultValue)
 		{
 			if (IsDefaultValue(a_Value))
 				a_Value = a_DefaultValue;
 		}
 
-		#endregion private void GetValuesFor1_4(ref int a_Value, int a_DefaultValue)
-		#region private void GetValuesFor3(ref string a_Value, string a_DefaultValue)
-		private void GetValuesFor3(ref string a_Value, string a_DefaultValue)
+		#endregion private void SetDefaultValue(ref int a_Value, int a_DefaultValue)
+		#region private void SetDefaultValue(ref string a_Value, string a_DefaultValue)
+		private void SetDefaultValue(ref string a_Value, string a_DefaultValue)
 			{
 				if (IsDefaultValue(a_Value))
 					a_Value = a_DefaultValue;
 			}
 
-		#endregion private void GetValuesFor3(ref string a_Value, string a_DefaultValue)
-		#region private void GetValuesFor2L(ref double a_Value, double a_DefaultValue)
-		private void GetValuesFor2L(ref double a_Value, double a_DefaultValue)
+		#endregion private void SetDefaultValue(ref string a_Value, string a_DefaultValue)
+		#region private void SetDefaultValue(ref double a_Value, double a_DefaultValue)
+		private void SetDefaultValue(ref double a_Value, double a_DefaultValue)
 				{
 					if (IsDefaultValue(a_Value))
 						a_Value = a_DefaultValue;
 				}
 
-		#endregion private void GetValuesFor2L(ref double a_Value, double a_DefaultValue)
+		#endregion private void SetDefaultValue(ref double a_Value, double a_DefaultValue)
 	}
 }

@@ -343,7 +343,7 @@ namespace pelnovel
             this.form = form;
             this.saveLoad = saveLoad;
             this.helpKeyword = helpUrl;
-            this.form.Load += new EventHandler(this.form_Load2);
+            this.form.Load += new EventHandler(this.form_LoadHelpTopic);
         }
         /// <summary>
         /// The Constructor
@@ -402,7 +402,7 @@ namespace pelnovel
             this.helpKeyword = helpUrl;
             if (window == null)
                 return;
-            window.KeyDown += new KeyEventHandler(this.Window_PreviewKeyDown2);
+            window.KeyDown += new KeyEventHandler(this.Window_PreviewKeyDownHelpTopic);
             foreach (Tekla.Structures.Dialog.UIControls.WpfSaveLoad saveLoad in UIHelp.FindLogicalChildren<Tekla.Structures.Dialog.UIControls.WpfSaveLoad>((DependencyObject)window).ToList<Tekla.Structures.Dialog.UIControls.WpfSaveLoad>())
             {
                 Button btnHelp = UIHelp.FindLogicalChildren<Button>((DependencyObject)saveLoad).
@@ -410,7 +410,7 @@ namespace pelnovel
                 if (btnHelp != null)
                 {
                     this.RemoveRoutedEventHandlers(btnHelp, ButtonBase.ClickEvent);
-                    btnHelp.Click += new RoutedEventHandler(this.Help_Button_Click2);
+                    btnHelp.Click += new RoutedEventHandler(this.Help_Button_ClickHelpTopic);
                 }
             }
         }
@@ -475,7 +475,7 @@ namespace pelnovel
             this.saveLoad.HelpKeyword = this.helpProvider.GetHelpKeyword((Control)this.form);
         }
 
-        private void form_Load2(object sender, EventArgs e)
+        private void form_LoadHelpTopic(object sender, EventArgs e)
         {
             this.form.HelpRequested += new HelpEventHandler(this.Form_HelpRequested);
             if (this.saveLoad == null)
@@ -522,7 +522,7 @@ namespace pelnovel
             Help.ShowHelp((Control)null, this.helpFilePath, this.helpKeyword);
         }
 
-        private void Window_PreviewKeyDown2(object sender, KeyEventArgs e)
+        private void Window_PreviewKeyDownHelpTopic(object sender, KeyEventArgs e)
         {
             if (e.Key != Key.F1)
                 return;
@@ -530,7 +530,7 @@ namespace pelnovel
             Tekla.Structures.Dialog.HelpViewer.DisplayHelpTopic(this.helpKeyword);
         }
 
-        private void Help_Button_Click2(object sender, RoutedEventArgs e)
+        private void Help_Button_ClickHelpTopic(object sender, RoutedEventArgs e)
         {
             Tekla.Structures.Dialog.HelpViewer.DisplayHelpTopic(this.helpKeyword);
         }
