@@ -91,14 +91,13 @@ namespace pelnovel
                 {
                     // When NominalDiameter is like "8 B500A"... world of missing patterns...
                     e.ToString();
-                    string digitsOnly = Regex.Replace(this.nominalDiameter,
-                        @"[^\d" + CultureInfo.InvariantCulture.NumberFormat.NumberDecimalSeparator + @"]",
-                        "");
+                    string digitsOnly = Regex.Match(this.nominalDiameter,
+                        @"[\d" + CultureInfo.InvariantCulture.NumberFormat.NumberDecimalSeparator + @"]+").Value;
                     nomDia = double.Parse(digitsOnly, NumberStyles.Any, CultureInfo.InvariantCulture);
                 }
                 catch (Exception ee)
                 {
-                    ee.ToString();
+                    throw new FormatException("Unknown rebar size: " + this.nominalDiameter, ee);
                 }
             }
 

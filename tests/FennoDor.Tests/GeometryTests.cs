@@ -212,6 +212,21 @@ namespace FennoDor.Tests
         }
 
         [Fact]
+        public void ASizeWithAGradeTakesTheDiameterFromItsFirstNumberAndASizeWithNoNumberIsRefused()
+        {
+            Func<string, double[]> lengthsOfABentBar = size =>
+            {
+                SingleRebar bar = new SingleRebar { Size = size };
+                bar.Geometries.Add(Bar(BarDiameter, 0, 0, 0, 1000, 0, 0, 2000, 1000, 0));
+                bar.Insert();
+                return new RebarInfo(bar, 0).Select(segment => segment.Length).ToArray();
+            };
+
+            Assert.Equal(lengthsOfABentBar("10"), lengthsOfABentBar("10 B500A"));
+            Assert.Throws<FormatException>(() => lengthsOfABentBar("B"));
+        }
+
+        [Fact]
         public void ACircularGroupIsOneSegmentOfItsCircumferenceLessTheOffsets()
         {
             CircleRebarGroup group = new CircleRebarGroup
