@@ -29,6 +29,7 @@ namespace pelnovel
             SolidGeometry.FaceEnumerator faceEnumerator = solid.GetFaceEnumerator();
             while (faceEnumerator.MoveNext())
             {
+                ArrayList crossingPoints = new ArrayList();
                 SolidGeometry.LoopEnumerator loopEnumerator = faceEnumerator.Current.GetLoopEnumerator();
                 while (loopEnumerator.MoveNext())
                 {
@@ -46,7 +47,6 @@ namespace pelnovel
                         continue;
                     }
 
-                    ArrayList crossingPoints = new ArrayList();
                     for (int index = 0; index < vertices.Count; index++)
                     {
                         int next = (index + 1) % vertices.Count;
@@ -60,7 +60,10 @@ namespace pelnovel
                             crossingPoints.Add(vertices[index] + new Vector(vertices[next] - vertices[index]) * ratio);
                         }
                     }
+                }
 
+                if (crossingPoints.Count > 0)
+                {
                     faceIntersections.Add(crossingPoints);
                 }
             }
