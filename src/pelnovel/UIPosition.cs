@@ -155,19 +155,20 @@ namespace pelnovel
 
             try
             {
-                var AppRegKey = Registry.CurrentUser.OpenSubKey(REGKEY + name);
+                using (var AppRegKey = Registry.CurrentUser.OpenSubKey(REGKEY + name))
+                {
+                    if (AppRegKey == null)
+                        return false;
 
-                if (AppRegKey == null)
-                    return false;
+                    coords.X = (int)AppRegKey.GetValue("Left");
+                    coords.Y = (int)AppRegKey.GetValue("Top");
+                    screenName = (string)AppRegKey.GetValue("ScreenName");
 
-                coords.X = (int)AppRegKey.GetValue("Left");
-                coords.Y = (int)AppRegKey.GetValue("Top");
-                screenName = (string)AppRegKey.GetValue("ScreenName");
+                    if (screenName == null)
+                        return false;
 
-                if (screenName == null)
-                    return false;
-
-                return_code = true;
+                    return_code = true;
+                }
             }
             catch (Exception) { return_code = false; }
             return (return_code);
@@ -182,8 +183,8 @@ namespace pelnovel
                 (_wpfwindow != null && _wpfwindow.WindowState == WindowState.Minimized))
             {
                 if (_winform_saved_location.IsEmpty ||
-                    _winform_saved_state == (Enum)FormWindowState.Minimized ||
-                    _winform_saved_state == (Enum)WindowState.Minimized)
+                    Equals(_winform_saved_state, FormWindowState.Minimized) ||
+                    Equals(_winform_saved_state, WindowState.Minimized))
                     return;
 
                 needResetWinSize = true;
@@ -208,20 +209,20 @@ namespace pelnovel
 
             if (needResetWinSize)
             {
-                winform_coords = new Point(_winform_saved_location.X - currentScreen.Bounds.Left,
-                                           _winform_saved_location.Y - currentScreen.Bounds.Top);
+                winform_coords = new Point(_winform_saved_location.X - currentScreen.WorkingArea.Left,
+                                           _winform_saved_location.Y - currentScreen.WorkingArea.Top);
             }
             else
             {
                 if (_winform != null)
                 {
-                    winform_coords = new Point(_winform.Location.X - currentScreen.Bounds.Left,
-                                               _winform.Location.Y - currentScreen.Bounds.Top);
+                    winform_coords = new Point(_winform.Location.X - currentScreen.WorkingArea.Left,
+                                               _winform.Location.Y - currentScreen.WorkingArea.Top);
                 }
                 else
                 {
-                    winform_coords = new Point((int)_wpfwindow.Left - currentScreen.Bounds.Left,
-                                               (int)_wpfwindow.Top - currentScreen.Bounds.Top);
+                    winform_coords = new Point((int)_wpfwindow.Left - currentScreen.WorkingArea.Left,
+                                               (int)_wpfwindow.Top - currentScreen.WorkingArea.Top);
                 }
             }
             
@@ -235,10 +236,12 @@ namespace pelnovel
 
             try
             {
-                var reg = Registry.CurrentUser.CreateSubKey(REGKEY + name);
-                reg.SetValue("Left", coords.X);
-                reg.SetValue("Top", coords.Y);
-                reg.SetValue("ScreenName", screen.DeviceName);
+                using (var reg = Registry.CurrentUser.CreateSubKey(REGKEY + name))
+                {
+                    reg.SetValue("Left", coords.X);
+                    reg.SetValue("Top", coords.Y);
+                    reg.SetValue("ScreenName", screen.DeviceName);
+                }
                 return_code = true;
             }
             catch (Exception) { return_code = false; }
