@@ -64,6 +64,7 @@ namespace pelnovel
             {
               _windows.Add(window);
               window.ContentRendered += delegate { TranslateTeklaControls(window); };
+              window.Closed += delegate { _windows.Remove(window); };
             }
         }
       }
