@@ -400,9 +400,9 @@ namespace pelnovel
         {
             // create image for menu item
             Bitmap _img = new Bitmap(25,25);
-            Graphics _g = System.Drawing.Graphics.FromImage(_img);
-            SolidBrush _brush = new SolidBrush(palette_colors[colorNum]);
-            _g.FillRectangle(_brush, 0, 0, 25, 25);
+            using (Graphics _g = System.Drawing.Graphics.FromImage(_img))
+            using (SolidBrush _brush = new SolidBrush(palette_colors[colorNum]))
+                _g.FillRectangle(_brush, 0, 0, 25, 25);
 
             // create menu item 
             ToolStripMenuItem _item = new ToolStripMenuItem("Color " + colorNum.ToString(), _img);
