@@ -1111,7 +1111,7 @@ namespace pelnovel
 
             Vector vector = new Vector(originalPoints[1] - originalPoints[0]);
             vector.Z = 0;
-            double angle = vector.GetAngleBetween(new Vector(1, 0, 0)) * Constants.RAD_TO_DEG;
+            double angle = Compare.ZR(vector.GetLength()) ? 0 : vector.GetAngleBetween(new Vector(1, 0, 0)) * Constants.RAD_TO_DEG;
 
             Matrix matrix = MatrixFactory.Rotate(-(angle * Constants.DEG_TO_RAD), new Vector(0, 0, 1000));
             Point pp = matrix.Transform(new Point(0, 0, 0) + new Vector(0, 1000, 0));

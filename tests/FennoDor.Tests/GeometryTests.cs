@@ -212,6 +212,16 @@ namespace FennoDor.Tests
         }
 
         [Fact]
+        public void ABarWhoseFirstLegStandsUpGivesItsOuterSegmentLengths()
+        {
+            SingleRebar bar = new SingleRebar { Size = "10" };
+            bar.Geometries.Add(Bar(BarDiameter, 0, 0, 1000, 0, 0, 0, 2000, 0, 0));
+            bar.Insert();
+
+            Assert.Equal(new[] { 1005.0, 2005.0 }, new RebarInfo(bar, 0).Select(segment => segment.Length).ToArray());
+        }
+
+        [Fact]
         public void ASizeWithAGradeTakesTheDiameterFromItsFirstNumberAndASizeWithNoNumberIsRefused()
         {
             Func<string, double[]> lengthsOfABentBar = size =>
