@@ -41,8 +41,16 @@ namespace pelnovel
             private bool SizeMatchesDiameter(string size)
             {
                 double sizeNumber;
-                return double.TryParse(Regex.Match(size, @"\d+(\.\d+)?").Value, NumberStyles.Any, CultureInfo.InvariantCulture, out sizeNumber)
+                return double.TryParse(FirstNumber(size), NumberStyles.Any, CultureInfo.InvariantCulture, out sizeNumber)
                     && Compare.EQ(sizeNumber, this.Diameter);
+            }
+
+            /// <summary>
+            /// The first number in the size, as "12" in "12 B500B"; empty when it has none.
+            /// </summary>
+            internal static string FirstNumber(string size)
+            {
+                return Regex.Match(size, @"\d+(\.\d+)?").Value;
             }
         }
     }

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
-using System.Text.RegularExpressions;
 
 using Line = Tekla.Structures.Geometry3d.Line;
 using LineSegment = Tekla.Structures.Geometry3d.LineSegment;
@@ -91,8 +90,7 @@ namespace pelnovel
                 {
                     // When NominalDiameter is like "8 B500A"... world of missing patterns...
                     e.ToString();
-                    string digitsOnly = Regex.Match(this.nominalDiameter,
-                        @"[\d" + CultureInfo.InvariantCulture.NumberFormat.NumberDecimalSeparator + @"]+").Value;
+                    string digitsOnly = RebarGeometry.FirstNumber(this.nominalDiameter);
                     nomDia = double.Parse(digitsOnly, NumberStyles.Any, CultureInfo.InvariantCulture);
                 }
                 catch (Exception ee)
